@@ -1,0 +1,46 @@
+namespace _lanbeTo
+{
+  partial class SmoothTabButton
+  {
+    /// <summary>
+    /// Required designer variable.
+    /// </summary>
+    private System.ComponentModel.IContainer components = null;
+
+    /// <summary>
+    /// Clean up any resources being used.
+    /// </summary>
+    /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+    protected override void Dispose( bool disposing )
+    {
+      if( disposing && ( components != null ) )
+      {
+        components.Dispose();
+      }
+      base.Dispose( disposing );
+    }
+
+    #region Component Designer generated code
+
+    /// <summary>
+    /// Required method for Designer support - do not modify
+    /// the contents of this method with the code editor.
+    /// </summary>
+    private void InitializeComponent()
+    {
+      this.SuspendLayout();
+      //
+      // SmoothTabButton
+      //
+      this.ForeColor = System.Drawing.Color.White;
+      this.Name = "SmoothTabButton";
+      this.Size = new System.Drawing.Size(147, 46);
+      this.MouseLeave += new System.EventHandler(this.SmoothTabButton_MouseLeave);
+      this.MouseEnter += new System.EventHandler(this.SmoothButton_MouseEnter);
+      this.ResumeLayout(false);
+
+    }
+
+    #endregion
+  }
+}

@@ -127,13 +127,13 @@ namespace _lanbeTo
             Size = pNewSize;
             // Each later ResizeImage call writes mSizePercentage again, so lWidth and lHeight must
             // be taken right after this first call.
-            mLightSon = ImageUtil.ResizeImage(mFileLightSon, Size, out mSizePercentage);
+            mLightSon = ImageUtil.ResizeImage(mFileLightSon, Size, ref mSizePercentage);
             
             int lWidth = (int)(mFileLightSon.Size.Width * SizePercentage);
             int lHeight = (int)(mFileLightSon.Size.Height * SizePercentage);
-            mLightSoff = ImageUtil.ResizeImage(mFileLightSoff, new Size(lWidth,lHeight), out mSizePercentage);
-            mNormalCurve1 = ImageUtil.ResizeImage(mFileCurve1, new Size(lWidth, lHeight), out mSizePercentage);
-            mNormalCurve2 = ImageUtil.ResizeImage(mFileCurve2, new Size(lWidth, lHeight), out mSizePercentage);
+            mLightSoff = ImageUtil.ResizeImage(mFileLightSoff, new Size(lWidth,lHeight), ref mSizePercentage);
+            mNormalCurve1 = ImageUtil.ResizeImage(mFileCurve1, new Size(lWidth, lHeight), ref mSizePercentage);
+            mNormalCurve2 = ImageUtil.ResizeImage(mFileCurve2, new Size(lWidth, lHeight), ref mSizePercentage);
             
             // The curve 1 image is shown until ActiveCurve is set again.
             mNormalCurve = mNormalCurve1;
@@ -147,12 +147,12 @@ namespace _lanbeTo
             mCurve2TuneImages.Clear();
             foreach (Image fImage in mFileCurve1TuneImages)
             {
-                mCurve1TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), out mSizePercentage));
+                mCurve1TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
             }
 
             foreach (Image fImage in mFileCurve2TuneImages)
             {
-                mCurve2TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), out mSizePercentage));
+                mCurve2TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
             }
 
             

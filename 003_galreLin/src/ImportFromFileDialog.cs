@@ -8,7 +8,7 @@ using _galreLin.Properties;
 namespace _galreLin
 {
 	/// <summary>
-	/// Lists the .xml and .123 files in the import folder. A FileSystemWatcher keeps the list
+	/// Lists the .xml, .123 and .torvolio files in the import folder. A FileSystemWatcher keeps the list
 	/// current. The selected file is parsed into either a timing preview or an error list. FileName
 	/// is the result when Import closes the dialog with OK.
 	/// </summary>
@@ -80,7 +80,7 @@ namespace _galreLin
 			_watcher.Renamed += OnFileRenamed;
 			_watcher.EnableRaisingEvents = true;
 			_watcher.IncludeSubdirectories = false;
-			// Only *.xml changes are reported, but ListFiles also shows .123 files.
+			// Only *.xml changes are reported, but ListFiles also shows .123 and .torvolio files.
 			_watcher.Filter = "*.xml";
 
 			ListFiles(_path);
@@ -130,7 +130,7 @@ namespace _galreLin
 			{
 				// Lower-casing makes the extension match case-insensitive, so "TUNE.XML" is
 				// listed.
-				if ((file.Extension.ToLower() == ".xml") || (file.Extension.ToLower() == ".123"))
+				if ((file.Extension.ToLower() == ".xml") || (file.Extension.ToLower() == ".123") || (file.Extension.ToLower() == ".torvolio"))
 				{
 					ListViewItem item = _filesListView.Items.Add(file.Name, 0);
 					item.ImageIndex = 0;
@@ -391,6 +391,7 @@ namespace _galreLin
 			this._filesListView.Margin = new Padding(6, 6, 6, 6);
 			this._filesListView.Name = "_filesListView";
 			this._filesListView.Size = new System.Drawing.Size(416, 711);
+			this._filesListView.SmallImageList = this.imageList1;
 			this._filesListView.Sorting = SortOrder.Ascending;
 			this._filesListView.TabIndex = 7;
 			this._filesListView.UseCompatibleStateImageBehavior = false;

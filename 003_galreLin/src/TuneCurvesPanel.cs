@@ -5,13 +5,9 @@ using System.Drawing;
 using System.Timers;
 using Dundas.Charting.WinControl;
 
-using _pelmeRio.Scripts;
 using _lanbeTo;
-using _pelmeRio.Logging;
 using _pelmeRio.Tune;
-using _pelmeRio.Settings;
 using _pelmeRio;
-using _pelmeRio.Datasets;
 
 namespace _galreLin {
     public class TuneCurvesPanel : BasePanel {

@@ -1240,8 +1240,8 @@ namespace _galreLin
         }
 
             /// <summary>
-            /// Missing files and refused imports return silently, and an unreadable XML file only
-            /// logs. The loaded curves go to the active curve id and the curves panel is shown.
+            /// Missing files and refused imports return silently, and an XML file that cannot be
+            /// read or converted only logs. The loaded curves go to the active curve id and the curves panel is shown.
             /// </summary>
             public void ImportFile(string path)
             {
@@ -1260,6 +1260,11 @@ namespace _galreLin
 
                 IgnitionTiming ignitionTiming =
                     xmlImportExport.ConvertTuneToIgnitionTiming(_curveReaderWriter, _curvesPanel.ActiveCurveId, tune);
+                if (ignitionTiming == null)
+                {
+                    UpdateConnectionLog("Error converting XML file");
+                    return;
+                }
                 if (_activePanel != _curvesPanel)
                 {
                     OnShowCurvesPressedEvent();

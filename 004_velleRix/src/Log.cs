@@ -57,6 +57,7 @@ namespace _velleRix
       // Pads the tag to 20 characters so messages line up; "[Log]: " (7 chars) gains 13 spaces,
       // while a tag already 20 or longer is left as is.
       lLog = lLog.PadRight (20) + pMessage;
+      Console.WriteLine (lLog);
     }
   }
 }

@@ -130,9 +130,18 @@ namespace _pelmeRio
             bool rejectACLs = false;
             bool acceptACLs = false;
 
-            // Errors reading the folder's access rules are not caught here and reach the caller of
-            // Log.
-            foreach (FileSystemAccessRule rule in Directory.GetAccessControl(path).GetAccessRules(true, true, typeof(SecurityIdentifier)))
+            // Where the platform cannot read the folder's access rules (Mono), the folder counts as
+            // writable; a write that then fails with an IOException is caught in LogNoStamp.
+            AuthorizationRuleCollection rules;
+            try
+            {
+                rules = Directory.GetAccessControl(path).GetAccessRules(true, true, typeof(SecurityIdentifier));
+            }
+            catch (PlatformNotSupportedException)
+            {
+                return true;
+            }
+            foreach (FileSystemAccessRule rule in rules)
             {
                 if ((FileSystemRights.Write & rule.FileSystemRights) == FileSystemRights.Write)
                 {

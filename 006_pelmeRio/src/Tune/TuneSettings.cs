@@ -34,7 +34,7 @@ namespace _pelmeRio.Tune
         /// Sends the version request and waits for its echo followed by a dash-separated reply;
         /// fails after 3 seconds if it has not arrived.
         /// </summary>
-        public void ReadSettings(DeviceConnection pConnection, Device pConnectedDevice)
+        public override void ReadSettings(DeviceConnection pConnection, Device pConnectedDevice, LogWriter pLogWriter = null)
         {
             this.Connection = pConnection;
             this.ConnectedDevice = pConnectedDevice;

@@ -43,16 +43,15 @@ namespace FTD2XX_NET
                             {
                                 ushort data = 0;
 
-                                // The handle is closed before reading the whole EEPROM, so
-                                // ReadFTDeviceData reads through a closed handle here.
+                                // The handle stays open until the whole EEPROM has been read.
                                 d2xx.OpenByLocation(devices[i].LocId);
                                 if (d2xx.IsOpen)
                                 {
                                     d2xx.ReadEEPROMLocation(0, ref data);
-                                    d2xx.Close();
 
                                     FTDevice device = new FT232R(d2xx, devices[i].LocId);
                                     ushort[] tmp = ReadFTDeviceData(device.EEPROMSize, updateReadStatus);
+                                    d2xx.Close();
                                     device.ParseEEPROM(tmp);
 
                                     // A parsed device is marked to get a generated serial number
@@ -92,8 +91,9 @@ namespace FTD2XX_NET
             if (d2xx.IsOpen)
             {
                 d2xx.ReadEEPROMLocation(0, ref data);
-                d2xx.Close();
 
+                // The handle stays open: the EEPROM is read through it, and ProgramDevice needs
+                // it open and closes it itself.
                 FTDevice device = new FT232R(d2xx, locationId);
 
                 stopWatch.Restart();

@@ -1,0 +1,123 @@
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using _galreLin;
+using _galreLin.Properties;
+using _landeVel;
+using _lanbeTo;
+using _pelmeRio;
+using FullScreenMode;
+using Xunit;
+
+namespace Tune.Tests
+{
+    /// <summary>
+    /// The main window's dialogs and its fullscreen switch, driven through their own controls.
+    /// </summary>
+    public class DialogTests
+    {
+        private static T Find<T>(Form pForm, string pName) where T : Control
+        {
+            return (T)pForm.Controls[pName];
+        }
+
+        [Fact]
+        public void LoggingDialogOKSavesTheSettingsAndStartsOrStopsTheLogger()
+        {
+            string lDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string lPath = Path.Combine(lDirectory, "run.log");
+            LogWriter lLogWriter = new LogWriter();
+            using (LoggingDialog lDialog = new LoggingDialog(lLogWriter))
+            {
+                lDialog.Show();
+                Find<CheckBox>(lDialog, "mChkLogEnabled").Checked = true;
+                Find<TextBox>(lDialog, "mTxtLogDirectory").Text = lDirectory;
+                Find<TextBox>(lDialog, "mTxtLogFilename").Text = "run.log";
+                Find<CheckBox>(lDialog, "mChkClearFileStartup").Checked = true;
+                Find<Button>(lDialog, "mBtOK").PerformClick();
+            }
+            lLogWriter.LogNoStampLine("first");
+            Settings.Default.Reload();
+            Assert.True(Settings.Default.logEnabled);
+            Assert.Equal(lDirectory, Settings.Default.logDirectory);
+            Assert.Equal("run.log", Settings.Default.logFilename);
+            Assert.Contains("TimeStamp;CurveNr;RPM", File.ReadAllText(lPath));
+            Assert.EndsWith("first" + System.Environment.NewLine, File.ReadAllText(lPath));
+
+            using (LoggingDialog lDialog = new LoggingDialog(lLogWriter))
+            {
+                lDialog.Show();
+                Assert.Equal(lDirectory, Find<TextBox>(lDialog, "mTxtLogDirectory").Text);
+                Find<CheckBox>(lDialog, "mChkLogEnabled").Checked = false;
+                Find<Button>(lDialog, "mBtOK").PerformClick();
+            }
+            lLogWriter.LogNoStampLine("second");
+            Settings.Default.Reload();
+            Assert.False(Settings.Default.logEnabled);
+            Assert.DoesNotContain("second", File.ReadAllText(lPath));
+            Directory.Delete(lDirectory, true);
+        }
+
+        [Fact]
+        public void RPMIntervalDialogTakesOKOnlyWhileMinIsBelowMax()
+        {
+            using (RPMIntervalDialog lDialog = new RPMIntervalDialog())
+            {
+                lDialog.SetInterval(3000, 3000);
+                lDialog.Show();
+                Button lOK = Find<Button>(lDialog, "mBtOK");
+                lOK.PerformClick();
+                Assert.Equal(DialogResult.None, lDialog.DialogResult);
+
+                Find<NumericUpDown>(lDialog, "mNumMax").Value = 5000;
+                lOK.PerformClick();
+                Assert.Equal(DialogResult.OK, lDialog.DialogResult);
+                Assert.Equal(3000, lDialog.Min);
+                Assert.Equal(5000, lDialog.Max);
+            }
+        }
+
+        [Fact]
+        public void DebugFormShowsTextAppendedFromAnotherThread()
+        {
+            using (DebugForm lForm = new DebugForm(new FtdiDeviceConnection()))
+            {
+                lForm.Show();
+                Thread lThread = new Thread(() =>
+                {
+                    lForm.AppendText("A0123\r");
+                    lForm.AppendConnectionText("Device connected");
+                });
+                lThread.Start();
+                lThread.Join();
+                Application.DoEvents();
+                Assert.Equal("A0123" + System.Environment.NewLine, Find<UberTextBox>(lForm, "mTxtReceived").GetText());
+                Assert.Equal("Device connected" + System.Environment.NewLine, Find<TextBox>(lForm, "mTxtConnection").Text);
+            }
+        }
+
+        [Fact]
+        public void FullScreenCoversTheScreenBorderlessAndGivesBackTheBoundsAndBorder()
+        {
+            using (Form lForm = new Form())
+            {
+                lForm.StartPosition = FormStartPosition.Manual;
+                lForm.Bounds = new Rectangle(40, 30, 400, 300);
+                lForm.Show();
+                Rectangle lBounds = lForm.Bounds;
+                FullScreen lFullScreen = new FullScreen(lForm);
+
+                lFullScreen.ShowFullScreen(true);
+                Assert.True(lFullScreen.IsFullScreen());
+                Assert.Equal(FormBorderStyle.None, lForm.FormBorderStyle);
+                Assert.Equal(Screen.FromControl(lForm).Bounds, lForm.Bounds);
+
+                lFullScreen.ShowFullScreen(false);
+                Assert.False(lFullScreen.IsFullScreen());
+                Assert.Equal(FormBorderStyle.Sizable, lForm.FormBorderStyle);
+                Assert.Equal(lBounds, lForm.Bounds);
+            }
+        }
+    }
+}

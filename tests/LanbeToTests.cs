@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using _cynoza;
+using _lanbeTo;
+using Xunit;
+
+namespace Tune.Tests
+{
+    /// <summary>
+    /// The rules of the 002_lanbeTo controls that the dashboard and the curve editors rest on.
+    /// </summary>
+    public class LanbeToTests
+    {
+        private static void Type(SmoothTextBox pBox, params Keys[] pKeys)
+        {
+            foreach (Keys lKey in pKeys)
+                pBox.OnKeyDownEvent(new KeyEventArgs(lKey), false);
+        }
+
+        [Fact]
+        public void SmoothTextBoxRefusesATypedValueOutsideItsRangeAndTakesOneInside()
+        {
+            using (SmoothTextBox lBox = new SmoothTextBox())
+            {
+                lBox.MininumValue = 10;
+                lBox.MaximumValue = 50;
+                List<double> lInvalid = new List<double>();
+                List<double> lUpdates = new List<double>();
+                lBox.InValidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
+                lBox.ValueUpdateEvent += (pBox, pValue) => lUpdates.Add(pValue);
+
+                Type(lBox, Keys.D7, Keys.D0, Keys.Return);
+                Assert.Equal(new[] { 70.0 }, lInvalid);
+                Assert.Empty(lUpdates);
+                Assert.Equal(0, lBox.Value);
+
+                Type(lBox, Keys.Back, Keys.Back, Keys.D2, Keys.D5, Keys.Return);
+                Assert.Single(lInvalid);
+                Assert.Equal(new[] { 25.0 }, lUpdates);
+                Assert.Equal(25, lBox.Value);
+            }
+        }
+
+        [Fact]
+        public void FloatValueAnimatesItsFirstReadingThenSmoothsTheNextOntoItsValueRange()
+        {
+            // Input 0..100 (hex readings) onto 0..1000.
+            FloatValue lGauge = new FloatValue(1, "rpm", Point.Empty, new Size(100, 100), 0, 1000, 0, 100, 0,
+                new Bitmap(200, 200), new Bitmap(10, 80), false, null, null);
+            List<float> lUpdates = new List<float>();
+            lGauge.ValueUpdateEvent += (pKey, pValue) => lUpdates.Add(pValue);
+
+            lGauge.DataUpdate("64");
+            Stopwatch lWatch = Stopwatch.StartNew();
+            while (lGauge.CurrentValue != 1000 && lWatch.ElapsedMilliseconds < 3000)
+                Thread.Sleep(20);
+            Thread.Sleep(200);
+            Assert.Equal(1000, lGauge.CurrentValue);
+
+            // A tenth of the way from 100 to 0 is 90, which maps onto 900.
+            lGauge.DataUpdate("0");
+            Assert.Equal(90, lGauge.CurrentInputValue);
+            Assert.Equal(900, lGauge.CurrentValue);
+            Assert.Equal(900, lUpdates[lUpdates.Count - 1]);
+        }
+
+        [Fact]
+        public void CurveShiftIndicatorValueReadsTheCurveAndTheShiftAndTuningFlags()
+        {
+            List<Image> lFrames = new List<Image> { new Bitmap(20, 10), new Bitmap(20, 10) };
+            CurveShiftIndicatorValue lIndicator = new CurveShiftIndicatorValue(2, "shift", Point.Empty, Point.Empty,
+                new Size(20, 10), 0, new Bitmap(20, 10), new Bitmap(20, 10), new Bitmap(20, 10), new Bitmap(20, 10),
+                lFrames, lFrames);
+            lIndicator.Resize(new Size(40, 20));
+
+            lIndicator.DataUpdate("23");
+            Assert.Equal(2, lIndicator.ActiveCurve);
+            Assert.True(lIndicator.ShiftActive);
+            Assert.True(lIndicator.IsTuning);
+
+            lIndicator.DataUpdate("12");
+            Assert.Equal(1, lIndicator.ActiveCurve);
+            Assert.True(lIndicator.ShiftActive);
+            Assert.False(lIndicator.IsTuning);
+
+            lIndicator.DataUpdate("10");
+            Assert.False(lIndicator.ShiftActive);
+        }
+
+        [Fact]
+        public void ResizeImageKeepsTheAspectRatioAndGivesItsScale()
+        {
+            float lScale = 1;
+            Image lImage = ImageUtil.ResizeImage(new Bitmap(200, 100), new Size(100, 100), ref lScale);
+            Assert.Equal(new Size(100, 50), lImage.Size);
+            Assert.Equal(0.5f, lScale);
+        }
+    }
+}

@@ -93,10 +93,10 @@ namespace _galreLin
             {
                 try
                 {
-                    // The corrupt file's path comes from the inner ConfigurationException. The
-                    // file is deleted and the defaults reloaded. Any failure while resetting is
-                    // swallowed and startup continues.
-                    string filename = (exception.InnerException as ConfigurationException).Filename;
+                    // The corrupt file's path comes from the inner ConfigurationException (Mono
+                    // throws that one itself). The file is deleted and the defaults reloaded. Any
+                    // failure while resetting is swallowed and startup continues.
+                    string filename = (exception.InnerException as ConfigurationException ?? exception as ConfigurationException).Filename;
                     MessageBox.Show("torvolio\\Tune has detected that your user settings file has become corrupted. This may be due to a crash or improper exiting of the program. torvolio\\Tune must reset your user settings in order to continue.\n\nClick OK to reset your user settings and continue.",
                         "User settings corrupted", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     File.Delete(filename);

@@ -18,6 +18,7 @@ namespace Dundas.Charting.WinControl
         private static readonly Color mGridColor = Color.DarkGray;
         private RectangleF mBounds;
         private RectangleF mPlotRectangle;
+        private Color mBackColor;
         #endregion
 
         public ChartArea() : this("")
@@ -47,9 +48,14 @@ namespace Dundas.Charting.WinControl
         public AxisCursor CursorY { get; private set; }
 
         /// <summary>
-        /// The plotting area's fill; Empty, the default, leaves the chart's back colour.
+        /// The plotting area's fill; Empty, the default, leaves the chart's back colour. Setting
+        /// it redraws the chart.
         /// </summary>
-        public Color BackColor { get; set; }
+        public Color BackColor
+        {
+            get { return mBackColor; }
+            set { mBackColor = value; Chart?.Invalidate(); }
+        }
 
         /// <summary>
         /// The plotting area's border; Empty, the default, draws none.

@@ -488,9 +488,16 @@ namespace _galreLin
             }
         }
 
+        /// <summary>
+        /// A double-click away from the points inserts one where the mouse is, as the context
+        /// menu's Insert does; OnMouseDown has just decided whether insert is allowed there.
+        /// </summary>
         private void CurveDoubleClick(object sender, EventArgs pE)
         {
-
+            if (mEnableEditing && mInsertMenuItem.Enabled)
+            {
+                InsertPointAt(this.PointToClient(Control.MousePosition));
+            }
         }
 
         public void AddXY(CurvePoint pPoint, double pX, double pY)
@@ -819,32 +826,35 @@ namespace _galreLin
         {
             if (pE.ClickedItem.Name == "InsertItem")
             {
-                int x = mContextMenuStrip.Location.X;
-                int y = mContextMenuStrip.Location.Y;
                 //convert screen to client coordinates
                 Point clientCoords = this.PointToClient(mContextMenuStrip.Location);
-                if (clientCoords.X > 0 && clientCoords.Y > 0)
-                {
-                    x = clientCoords.X;
-                    y = clientCoords.Y;
-                    double xValue = mChart.ChartAreas["Default"].AxisX.PixelPositionToValue(x);
-                    // The X value is snapped to a whole multiple of mRoundBy. With mRoundBy 100,
-                    // 2345 becomes 23.45, rounds to 23, and 2300 is sent. Math.Round rounds halves
-                    // to even, so 2350 gives 2400 and 2250 gives 2200.
-                    xValue = Math.Round(xValue / mRoundBy);
-                    double yValue = mChart.ChartAreas["Default"].AxisY.PixelPositionToValue(y);
-                    // Under this vacuum condition a negative advance is raised to zero before the
-                    // insert event.
-                    if (mCurve.Type == CurveType.Vacuum && xValue < 100 && yValue < 0)
-                    {
-                        yValue = 0;
-                    }
-                    InvokeInsertCurvePointEvent(xValue * mRoundBy, yValue);
-                }
+                InsertPointAt(clientCoords);
             }
             else if (pE.ClickedItem.Name == "DeleteItem")
             {
                 InvokeDeleteCurvePointEvent(mSelectedCurvePoint);
+            }
+        }
+
+        private void InsertPointAt(Point pClientCoords)
+        {
+            if (pClientCoords.X > 0 && pClientCoords.Y > 0)
+            {
+                int x = pClientCoords.X;
+                int y = pClientCoords.Y;
+                double xValue = mChart.ChartAreas["Default"].AxisX.PixelPositionToValue(x);
+                // The X value is snapped to a whole multiple of mRoundBy. With mRoundBy 100,
+                // 2345 becomes 23.45, rounds to 23, and 2300 is sent. Math.Round rounds halves
+                // to even, so 2350 gives 2400 and 2250 gives 2200.
+                xValue = Math.Round(xValue / mRoundBy);
+                double yValue = mChart.ChartAreas["Default"].AxisY.PixelPositionToValue(y);
+                // Under this vacuum condition a negative advance is raised to zero before the
+                // insert event.
+                if (mCurve.Type == CurveType.Vacuum && xValue < 100 && yValue < 0)
+                {
+                    yValue = 0;
+                }
+                InvokeInsertCurvePointEvent(xValue * mRoundBy, yValue);
             }
         }
 

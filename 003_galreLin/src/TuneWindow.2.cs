@@ -1027,6 +1027,10 @@ namespace _galreLin
             }
             else
             {
+                // Under Mono, Application.Exit raises FormClosing again; that second call returns.
+                if (_exitRequested)
+                    return;
+                _exitRequested = true;
                 _deviceConnection.StopDiscovering();
                 // In fullscreen the pre-fullscreen bounds are saved, so the next start restores a
                 // normal window. A minimized window is saved as normal.

@@ -20,8 +20,8 @@ namespace _galreLin
         private static extern int RegisterWindowMessage(string pMessage);
 
         /// <summary>
-        /// Where there is no user32 (Mono), a message of the application range stands in; no
-        /// other instance can post it there.
+        /// Where there is no user32 or no such entry in it (Mono), a message of the application
+        /// range stands in; no other instance can post it there.
         /// </summary>
         private static int RegisterShowMe()
         {
@@ -29,7 +29,7 @@ namespace _galreLin
             {
                 return RegisterWindowMessage("WM_SHOWME_TUNE");
             }
-            catch (DllNotFoundException)
+            catch (TypeLoadException)
             {
                 return 0x8001;
             }

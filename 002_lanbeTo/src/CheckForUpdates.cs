@@ -35,7 +35,12 @@ namespace _lanbeTo
                         && Uri.TryCreate(lDownloadUrl, UriKind.Absolute, out lDownloadUri)
                         && (lDownloadUri.Scheme == Uri.UriSchemeHttp || lDownloadUri.Scheme == Uri.UriSchemeHttps))
                     {
-                        Process.Start(lDownloadUri.AbsoluteUri);
+                        // Mono cannot hand a URL to the desktop itself, so there the desktop's
+                        // opener is started with it.
+                        if (Environment.OSVersion.Platform == PlatformID.Unix)
+                            Process.Start("xdg-open", lDownloadUri.AbsoluteUri);
+                        else
+                            Process.Start(lDownloadUri.AbsoluteUri);
                     }
                 }
                 else

@@ -1206,7 +1206,12 @@ namespace _galreLin
         private void releaseNotesToolStripMenuItem_Click(object sender,
                                                          EventArgs e)
         {
-            Process.Start("ReleaseNotes.txt");
+            // Mono cannot hand a document to the desktop itself, so there the desktop's opener
+            // is started with it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "ReleaseNotes.txt");
+            else
+                Process.Start("ReleaseNotes.txt");
         }
 
         private void aboutToolStripMenuItem_Click(object sender,

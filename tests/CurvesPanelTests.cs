@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -9,6 +10,8 @@ using _galreLin;
 using _lanbeTo;
 using _pelmeRio.Tune;
 using Dundas.Charting.WinControl;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
 using Xunit;
 
 namespace Tune.Tests
@@ -228,6 +231,47 @@ namespace Tune.Tests
             // A timing shown while disconnected (an import) can be edited but not stored.
             Display(Timing(6));
             lAssertState(false, false, true);
+        }
+
+        [Fact]
+        public void PrintToPdfWritesTheValuesAndBothChartsToTheFileChosenInTheSaveDialog()
+        {
+            Display(Timing(6));
+            mPanel.Description = new Description { Author = "Jane Doe", Brand = "Citroen" };
+            string lFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".pdf");
+            // Once the save dialog is open, the file name is typed and Save is pressed.
+            using (System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                lTimer.Tick += (pSender, pE) =>
+                {
+                    Form lDialog = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.Text == "Export ignition timing to PDF");
+                    if (lDialog == null)
+                        return;
+                    lTimer.Stop();
+                    lDialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = lFile;
+                    lDialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                };
+                lTimer.Start();
+                mPanel.PrintToPdf();
+            }
+
+            try
+            {
+                Assert.StartsWith("%PDF", File.ReadAllText(lFile));
+                using (PdfDocument lDocument = PdfReader.Open(lFile, PdfDocumentOpenMode.Import))
+                {
+                    Assert.Equal("Ignition timing 1", lDocument.Info.Title);
+                    Assert.Equal(2, lDocument.PageCount);
+                    // The logo above the values on the first page, the two charts on the second.
+                    Func<int, int> lImages = pPage => lDocument.Pages[pPage].Elements.GetDictionary("/Resources").Elements.GetDictionary("/XObject").Elements.Count;
+                    Assert.Equal(1, lImages(0));
+                    Assert.Equal(2, lImages(1));
+                }
+            }
+            finally
+            {
+                File.Delete(lFile);
+            }
         }
     }
 }

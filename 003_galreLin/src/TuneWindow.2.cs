@@ -1250,7 +1250,8 @@ namespace _galreLin
 
             /// <summary>
             /// Missing files and refused imports return silently, and an XML file that cannot be
-            /// read or converted only logs. The loaded curves go to the active curve id and the curves panel is shown.
+            /// read or converted only logs. The loaded curves go to the active curve id and the
+            /// curves panel is shown.
             /// </summary>
             public void ImportFile(string path)
             {

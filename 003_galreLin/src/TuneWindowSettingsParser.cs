@@ -40,7 +40,6 @@ namespace _galreLin
             pSettings.WindowState = (FormWindowState)Enum.Parse(typeof(FormWindowState), lRoot.GetAttribute("WindowState"));
             pSettings.Fullscreen = bool.Parse(lRoot.GetAttribute("Fullscreen"));
             pSettings.MetricOrImperial = bool.Parse(lRoot.GetAttribute("MetricOrImperial"));
-            pSettings.Document = pDocument;
         }
     }
 }

@@ -116,44 +116,65 @@ namespace _123Connection
 
         protected void InvokeCharacterReceivedEvent(string pChar)
         {
-            var handler = CharacterReceivedEvent;
-            if (handler != null) handler(pChar);
+            CharacterReceived lHandler = CharacterReceivedEvent;
+            if (lHandler != null)
+            {
+                lHandler(pChar);
+            }
         }
 
         protected void InvokeDeviceDisconnectedEvent(Device pDevice)
         {
-            var handler = DeviceDisconnectedEvent;
-            if (handler != null) handler(pDevice);
+            DeviceDisconnected lHandler = DeviceDisconnectedEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice);
+            }
         }
 
         protected void InvokeDeviceConnectedEvent(Device pDevice)
         {
-            var handler = DeviceConnectedEvent;
-            if (handler != null) handler(pDevice);
+            DeviceConnected lHandler = DeviceConnectedEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice);
+            }
         }
 
         protected void InvokeDeviceDiscoveredEvent(Device pDevice)
         {
-            var handler = DeviceDiscoveredEvent;
-            if (handler != null) handler(pDevice);
+            DeviceDiscovered lHandler = DeviceDiscoveredEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice);
+            }
         }
 
         protected void InvokeDeviceUnpluggedEvent(Device pDevice)
         {
-            var handler = DeviceUnpluggedEvent;
-            if (handler != null) handler(pDevice);
+            DeviceUnplugged lHandler = DeviceUnpluggedEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice);
+            }
         }
 
         protected void InvokeDeviceErrorEvent(Device pDevice, string pMessage)
         {
-            var handler = DeviceErrorEvent;
-            if (handler != null) handler(pDevice, pMessage);
+            DeviceError lHandler = DeviceErrorEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice, pMessage);
+            }
         }
 
         protected void InvokeReadyToReceiveDataEvent(Device pDevice)
         {
-            var handler = ReadyToReceiveDataEvent;
-            if (handler != null) handler(pDevice);
+            ReadyToReceiveData lHandler = ReadyToReceiveDataEvent;
+            if (lHandler != null)
+            {
+                lHandler(pDevice);
+            }
         }
 
         #endregion Event invokers

@@ -93,6 +93,8 @@ namespace _lanbeTo
       this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
       this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
       this.Text = "USB driver";
+      this.Load += new System.EventHandler(this.DetectDriverInstallationDialogLoad);
+      this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.DetectDriverInstallationDialogFormClosed);
       this.ResumeLayout( false );
       this.PerformLayout();
 

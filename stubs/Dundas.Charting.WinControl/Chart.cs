@@ -20,7 +20,6 @@ namespace Dundas.Charting.WinControl
         #region Fields
         private const float mMargin = 4;
         private const float mMarkerHitMargin = 3;
-        private const float mGridHitMargin = 2;
         private const int mToolTipOffset = 16;
 
         private readonly ChartAreaCollection mChartAreas;
@@ -32,13 +31,13 @@ namespace Dundas.Charting.WinControl
         #endregion
 
         /// <summary>
-        /// Raised after each chart area is drawn; the sender and ChartElement are the area.
+        /// Raised after each chart area is drawn; the sender is the area.
         /// </summary>
         public event EventHandler<ChartPaintEventArgs> PostPaint;
 
         /// <summary>
-        /// Raised while the mouse moves over a data point, a grid line or the plotting area; the
-        /// Text the handler leaves is shown as the tooltip.
+        /// Raised while the mouse moves over a data point or the plotting area; the Text the
+        /// handler leaves is shown as the tooltip.
         /// </summary>
         public event EventHandler<ToolTipEventArgs> GetToolTipText;
 
@@ -97,8 +96,7 @@ namespace Dundas.Charting.WinControl
             {
                 ChartArea lArea = mChartAreas[i];
                 lArea.Draw(pGraphics, Font, i == 0 ? mSeries : null);
-                pGraphics.ResetClip();
-                InvokePostPaintEvent(lArea, new ChartPaintEventArgs(lArea, new ChartGraphics(pGraphics)));
+                InvokePostPaintEvent(lArea, new ChartPaintEventArgs(new ChartGraphics(pGraphics)));
             }
         }
 
@@ -183,8 +181,8 @@ namespace Dundas.Charting.WinControl
         }
 
         /// <summary>
-        /// Returns what lies under the pixel: a data point near its marker, else a grid line, else
-        /// the plotting area; null for anything else.
+        /// Returns what lies under the pixel: a data point near its marker, else the plotting area
+        /// (grid lines included); null for anything else.
         /// </summary>
         private HitTestResult HitTest(int pX, int pY, out DataPoint pPoint)
         {
@@ -213,10 +211,6 @@ namespace Dundas.Charting.WinControl
             {
                 if (lArea.PlotRectangle.Contains(pX, pY))
                 {
-                    if (lArea.AxisX.IsNearGridLine(pX, mGridHitMargin) || lArea.AxisY.IsNearGridLine(pY, mGridHitMargin))
-                    {
-                        return new HitTestResult(ChartElementType.Gridlines);
-                    }
                     return new HitTestResult(ChartElementType.PlottingArea);
                 }
             }
@@ -307,10 +301,6 @@ namespace Dundas.Charting.WinControl
     /// </summary>
     public class Title
     {
-        public Title() : this("")
-        {
-        }
-
         public Title(string pText)
         {
             Text = pText;

@@ -21,10 +21,6 @@ namespace Dundas.Charting.WinControl
         private Color mBackColor;
         #endregion
 
-        public ChartArea() : this("")
-        {
-        }
-
         public ChartArea(string pName)
         {
             Name = pName;
@@ -32,8 +28,6 @@ namespace Dundas.Charting.WinControl
             AxisY = new Axis(this, false);
             CursorX = new AxisCursor();
             CursorY = new AxisCursor();
-            BackColor = Color.Empty;
-            BorderColor = Color.Empty;
             BorderWidth = 1;
         }
 
@@ -160,7 +154,7 @@ namespace Dundas.Charting.WinControl
                 pGraphics.SetClip(lClip);
                 foreach (Series lSeries in pSeries)
                 {
-                    lSeries.Draw(pGraphics, this, pChartFont);
+                    lSeries.Draw(pGraphics, this);
                 }
                 pGraphics.ResetClip();
             }
@@ -227,11 +221,6 @@ namespace Dundas.Charting.WinControl
         public double Maximum { get; set; }
 
         /// <summary>
-        /// The step of grid lines and labels; 0, the default, chooses one from the range.
-        /// </summary>
-        public double Interval { get; set; }
-
-        /// <summary>
         /// How an automatic step is chosen: about five intervals (FixedCount), or one interval for
         /// every 50 pixels of axis length (VariableCount).
         /// </summary>
@@ -274,13 +263,13 @@ namespace Dundas.Charting.WinControl
 
         #region Layout and drawing
         /// <summary>
-        /// Sets the step of grid lines and labels: Interval, or else 1, 2 or 5 times a power of ten.
+        /// Sets the step of grid lines and labels: 1, 2 or 5 times a power of ten.
         /// </summary>
         internal void ChooseStep(float pLength)
         {
-            mStep = Interval;
+            mStep = 0;
             double lRange = Maximum - Minimum;
-            if (mStep > 0 || !(lRange > 0))
+            if (!(lRange > 0))
             {
                 return;
             }
@@ -315,18 +304,6 @@ namespace Dundas.Charting.WinControl
                 }
                 yield return lValue;
             }
-        }
-
-        internal bool IsNearGridLine(float pPosition, float pMargin)
-        {
-            foreach (double lValue in GetGridValues())
-            {
-                if (Math.Abs(ValueToPixelPosition(lValue) - pPosition) <= pMargin)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal string GetLabel(double pValue)

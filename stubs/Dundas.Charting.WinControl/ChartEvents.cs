@@ -35,16 +35,10 @@ namespace Dundas.Charting.WinControl
 
     public class ChartPaintEventArgs : EventArgs
     {
-        internal ChartPaintEventArgs(object pChartElement, ChartGraphics pChartGraphics)
+        internal ChartPaintEventArgs(ChartGraphics pChartGraphics)
         {
-            ChartElement = pChartElement;
             ChartGraphics = pChartGraphics;
         }
-
-        /// <summary>
-        /// The element just drawn: the ChartArea.
-        /// </summary>
-        public object ChartElement { get; private set; }
 
         public ChartGraphics ChartGraphics { get; private set; }
     }

@@ -17,7 +17,6 @@ namespace Dundas.Charting.WinControl
 
         public Series()
         {
-            Type = SeriesChartType.Line;
             Color = Color.Blue;
             ShadowColor = Color.Black;
             BorderWidth = 1;
@@ -32,7 +31,7 @@ namespace Dundas.Charting.WinControl
         public SeriesChartType Type { get; set; }
 
         /// <summary>
-        /// Whether each point's Y value is written above it.
+        /// Value labels are not drawn.
         /// </summary>
         public bool ShowLabelAsValue { get; set; }
 
@@ -56,7 +55,7 @@ namespace Dundas.Charting.WinControl
         public int MarkerSize { get; set; }
 
         /// <summary>
-        /// The font of the value labels; null, the default, draws with the chart's Font.
+        /// The font of the value labels, which are not drawn.
         /// </summary>
         public Font Font { get; set; }
 
@@ -65,7 +64,7 @@ namespace Dundas.Charting.WinControl
             return pPoint.MarkerSize > 0 ? pPoint.MarkerSize : MarkerSize;
         }
 
-        internal void Draw(Graphics pGraphics, ChartArea pArea, Font pChartFont)
+        internal void Draw(Graphics pGraphics, ChartArea pArea)
         {
             var lPixels = new PointF[mPoints.Count];
             for (int i = 0; i < mPoints.Count; i++)
@@ -102,22 +101,11 @@ namespace Dundas.Charting.WinControl
                 {
                     float lSize = GetMarkerSize(lPoint);
                     var lRectangle = new RectangleF(lPixels[i].X - lSize / 2, lPixels[i].Y - lSize / 2, lSize, lSize);
-                    using (var lBrush = new SolidBrush(lPoint.MarkerColor.IsEmpty ? Color : lPoint.MarkerColor))
+                    using (var lBrush = new SolidBrush(lPoint.MarkerColor))
                     using (var lPen = new Pen(Color, 1))
                     {
                         pGraphics.FillEllipse(lBrush, lRectangle);
                         pGraphics.DrawEllipse(lPen, lRectangle);
-                    }
-                }
-                if (ShowLabelAsValue)
-                {
-                    Font lFont = Font ?? pChartFont;
-                    string lLabel = lPoint.YValues[0].ToString();
-                    SizeF lLabelSize = pGraphics.MeasureString(lLabel, lFont);
-                    using (var lBrush = new SolidBrush(lPoint.FontColor))
-                    {
-                        pGraphics.DrawString(lLabel, lFont, lBrush,
-                            lPixels[i].X - lLabelSize.Width / 2, lPixels[i].Y - GetMarkerSize(lPoint) / 2f - lLabelSize.Height);
                     }
                 }
             }
@@ -147,9 +135,6 @@ namespace Dundas.Charting.WinControl
         {
             XValue = pXValue;
             YValues = new double[] { pYValue };
-            MarkerStyle = MarkerStyle.None;
-            MarkerColor = Color.Empty;
-            FontColor = Color.Black;
         }
 
         public double XValue { get; set; }
@@ -169,13 +154,12 @@ namespace Dundas.Charting.WinControl
         public int MarkerSize { get; set; }
 
         /// <summary>
-        /// The marker's fill; Empty, the default, takes the series' Color. The outline is always
-        /// drawn in the series' Color.
+        /// The marker's fill; the outline is drawn in the series' Color.
         /// </summary>
         public Color MarkerColor { get; set; }
 
         /// <summary>
-        /// The colour of the point's value label.
+        /// The colour of the point's value label, which is not drawn.
         /// </summary>
         public Color FontColor { get; set; }
 

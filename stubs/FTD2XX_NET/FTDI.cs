@@ -55,10 +55,6 @@ namespace FTD2XX_NET
 
         public class FT_EXCEPTION : Exception
         {
-            public FT_EXCEPTION(string pMessage)
-                : base(pMessage)
-            {
-            }
         }
 
         #endregion
@@ -212,14 +208,14 @@ namespace FTD2XX_NET
         }
 
         /// <summary>
-        /// pEvent is set whenever bytes arrive, if pEventMask holds FT_EVENT_RXCHAR.
+        /// pEvent is set whenever bytes arrive (FT_EVENT_RXCHAR, the only event there is).
         /// </summary>
         public FT_STATUS SetEventNotification(uint pEventMask, EventWaitHandle pEvent)
         {
             Unit lUnit;
             FT_STATUS lStatus = Check(out lUnit);
             if (lStatus == FT_STATUS.FT_OK)
-                lUnit.SetNotification((pEventMask & FT_EVENTS.FT_EVENT_RXCHAR) != 0 ? pEvent : null);
+                lUnit.SetNotification(pEvent);
             return lStatus;
         }
 
@@ -277,12 +273,9 @@ namespace FTD2XX_NET
         {
             Unit lUnit;
             FT_STATUS lStatus = Check(out lUnit);
-            if (lStatus != FT_STATUS.FT_OK)
-                return lStatus;
-            if (pAddress >= Unit.EepromSize)
-                return FT_STATUS.FT_OTHER_ERROR;
-            pEEValue = lUnit.ReadEeprom(pAddress);
-            return FT_STATUS.FT_OK;
+            if (lStatus == FT_STATUS.FT_OK)
+                pEEValue = lUnit.ReadEeprom(pAddress);
+            return lStatus;
         }
 
         public FT_STATUS EraseEEPROM()

@@ -107,13 +107,11 @@ namespace FTD2XX_NET
         }
 
         /// <summary>
-        /// Writes the strings into the EEPROM of the unit open in pFtdi; returns the FT_STATUS
-        /// as a byte, 0 on success.
+        /// Writes the strings, which must fit (CheckStringLengths), into the EEPROM of the unit open
+        /// in pFtdi; returns the FT_STATUS as a byte, 0 on success.
         /// </summary>
         public byte ProgramDevice(FTDI pFtdi)
         {
-            if (!CheckStringLengths())
-                return (byte)FTDI.FT_STATUS.FT_OTHER_ERROR;
             string[] lTexts = Texts();
             return (byte)pFtdi.WriteEEPROM(lTexts[0], lTexts[1], lTexts[2]);
         }

@@ -202,7 +202,7 @@ namespace FTD2XX_NET
             lock (mLock)
             {
                 uint lRead = 0;
-                while (lRead < pCount && lRead < pBuffer.Length && mRxBytes.Count > 0)
+                while (lRead < pCount && mRxBytes.Count > 0)
                     pBuffer[lRead++] = mRxBytes.Dequeue();
                 return lRead;
             }
@@ -326,7 +326,7 @@ namespace FTD2XX_NET
         /// <summary>
         /// Lays out the EEPROM (see EepromSize) with the unit's chip type; the strings must fit.
         /// </summary>
-        internal void WriteEeprom(string pManufacturer, string pDescription, string pSerialNumber)
+        private void WriteEeprom(string pManufacturer, string pDescription, string pSerialNumber)
         {
             lock (mLock)
             {

@@ -15,7 +15,6 @@ namespace _galreLin
         #region events
         public delegate void EmptyInvoker();
         public delegate void ResizeInvoker(Size pNewSize);
-        private delegate void StringInvoker(string pText);
         public delegate void ShowPanelPressed();
 
         /// <summary>
@@ -97,16 +96,10 @@ namespace _galreLin
         }
 
         /// <summary>
-        /// Shows the unit's version, or nothing for an empty string. Device threads call this, so
-        /// it is reposted to the UI thread.
+        /// Shows the unit's version, or nothing for an empty string.
         /// </summary>
         public void SetVersion(string pVersion)
         {
-            if (this.InvokeRequired)
-            {
-                this.BeginInvoke(new StringInvoker(SetVersion), new object[] { pVersion });
-                return;
-            }
             this.mVersionLabel.Text = pVersion.Length > 0 ? "Version " + pVersion : "";
         }
 

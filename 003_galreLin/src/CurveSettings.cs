@@ -222,16 +222,33 @@ namespace _galreLin
         private void OnPointUpdateEvent(PointEditor pPointEditor)
         {
             this.UpdateMinMax(this.mCurve);
-            CurvePointUpdate lHandler = this.CurvePointUpdateEvent;
-            if (lHandler != null)
-            {
-                lHandler(this.mCurve, pPointEditor.CurvePoint);
-            }
+            this.InvokeCurvePointUpdateEvent(pPointEditor.CurvePoint);
         }
 
         private void OnPointEditorFocusChangedEvent(PointEditor pPointEditor, SmoothTextBox pTextBox)
         {
             this.mFocusedTextBox = pTextBox;
+            this.InvokeFocusChangedEvent(pPointEditor, pTextBox);
+        }
+
+        private void OnSpecialValueEnter(object pSender, System.EventArgs pE)
+        {
+            this.mFocusedTextBox = this.mSpecialValueTextBox;
+            this.InvokeFocusSpecialValueChangedEvent();
+        }
+
+        private void OnSpecialValueUpdateEvent(SmoothTextBox pTextBox, double pNewValue)
+        {
+            this.InvokeSpecialValueUpdateEvent((int)pNewValue);
+        }
+
+        private void OnInvalidValueEnteredEvent(SmoothTextBox pTextBox, double pNewValue)
+        {
+            this.InvokeInvalidValueUpdateEvent(pTextBox, pNewValue);
+        }
+
+        private void InvokeFocusChangedEvent(PointEditor pPointEditor, SmoothTextBox pTextBox)
+        {
             FocusChanged lHandler = this.FocusChangedEvent;
             if (lHandler != null)
             {
@@ -239,9 +256,8 @@ namespace _galreLin
             }
         }
 
-        private void OnSpecialValueEnter(object pSender, System.EventArgs pE)
+        private void InvokeFocusSpecialValueChangedEvent()
         {
-            this.mFocusedTextBox = this.mSpecialValueTextBox;
             FocusSpecialValueChanged lHandler = this.FocusSpecialValueChangedEvent;
             if (lHandler != null)
             {
@@ -249,21 +265,30 @@ namespace _galreLin
             }
         }
 
-        private void OnSpecialValueUpdateEvent(SmoothTextBox pTextBox, double pNewValue)
+        private void InvokeCurvePointUpdateEvent(CurvePoint pPoint)
+        {
+            CurvePointUpdate lHandler = this.CurvePointUpdateEvent;
+            if (lHandler != null)
+            {
+                lHandler(this.mCurve, pPoint);
+            }
+        }
+
+        private void InvokeSpecialValueUpdateEvent(int pNewValue)
         {
             SpecialValueUpdate lHandler = this.SpecialValueUpdateEvent;
             if (lHandler != null)
             {
-                lHandler(this.mCurve, (int)pNewValue);
+                lHandler(this.mCurve, pNewValue);
             }
         }
 
-        private void OnInvalidValueEnteredEvent(SmoothTextBox pTextBox, double pNewValue)
+        private void InvokeInvalidValueUpdateEvent(SmoothTextBox pTextBox, double pValue)
         {
             InvalidValueUpdate lHandler = this.InvalidValueUpdateEvent;
             if (lHandler != null)
             {
-                lHandler(pTextBox, pNewValue);
+                lHandler(pTextBox, pValue);
             }
         }
         #endregion private methods

@@ -22,7 +22,6 @@ namespace _galreLin
         #endregion events
 
         #region private properties
-        private Curve mCurve;
         private static readonly Size mDesignSize = new Size(218, 20);
         #endregion private properties
 
@@ -44,7 +43,6 @@ namespace _galreLin
         /// </summary>
         public void SetPoint(Curve pCurve, CurvePoint pPoint)
         {
-            this.mCurve = pCurve;
             this.CurvePoint = pPoint;
             bool lAdvance = pCurve.Type == CurveType.Advance;
             this.mXTextBox.RoundBy = lAdvance ? 50 : 1;
@@ -146,20 +144,12 @@ namespace _galreLin
 
         private void OnInvalidValueEnteredEvent(SmoothTextBox pTextBox, double pNewValue)
         {
-            SmoothTextBox.InValidValueEntered lHandler = this.InvalidValueEvent;
-            if (lHandler != null)
-            {
-                lHandler(pTextBox, pNewValue);
-            }
+            this.InvokeInvalidValueEvent(pTextBox, pNewValue);
         }
 
         private void OnTextBoxEnter(object pSender, EventArgs pE)
         {
-            FocusChanged lHandler = this.FocusChangedEvent;
-            if (lHandler != null)
-            {
-                lHandler(this, (SmoothTextBox)pSender);
-            }
+            this.InvokeFocusChangedEvent((SmoothTextBox)pSender);
         }
 
         private void InvokePointUpdateEvent()
@@ -168,6 +158,24 @@ namespace _galreLin
             if (lHandler != null)
             {
                 lHandler(this);
+            }
+        }
+
+        private void InvokeFocusChangedEvent(SmoothTextBox pTextBox)
+        {
+            FocusChanged lHandler = this.FocusChangedEvent;
+            if (lHandler != null)
+            {
+                lHandler(this, pTextBox);
+            }
+        }
+
+        private void InvokeInvalidValueEvent(SmoothTextBox pTextBox, double pValue)
+        {
+            SmoothTextBox.InValidValueEntered lHandler = this.InvalidValueEvent;
+            if (lHandler != null)
+            {
+                lHandler(pTextBox, pValue);
             }
         }
         #endregion private methods

@@ -211,8 +211,8 @@ namespace _galreLin
         }
 
         /// <summary>
-        /// Scales the panel and every gauge from the design size of 800x600. The resize timer
-        /// calls this from its own thread, so it is reposted to the UI thread.
+        /// Scales the panel and every gauge from the design size of 800x600. Marshalled like the
+        /// curves panel's Resize.
         /// </summary>
         public void Resize(Size pNewSize)
         {

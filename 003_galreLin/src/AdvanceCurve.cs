@@ -32,12 +32,6 @@ namespace _galreLin
             this.mChart.PostPaint += PaintCrossHair;
             this.mChart.PostPaint += PaintSelectedPointLabel;
             InitSeries(this.mChart, this.mAdvanceSeries, pSmallVersion);
-            // Under Mono a context menu's shortcut key is taken in the whole form and raises only
-            // the item's Click, not the ItemClicked that BaseCurve handles, so Delete on a selected
-            // point was lost. The key is left to the form, which hands it on to OnKeyDownEvent.
-            var lDeleteItem = (ToolStripMenuItem)this.mChart.ContextMenuStrip.Items["DeleteItem"];
-            lDeleteItem.ShortcutKeyDisplayString = "Delete";
-            lDeleteItem.ShortcutKeys = Keys.None;
         }
         #endregion
 

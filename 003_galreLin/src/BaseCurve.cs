@@ -950,7 +950,10 @@ namespace _galreLin
             this.mDeleteMenuItem.Size = new Size(171, 22);
             this.mDeleteMenuItem.Text = "Delete point";
             this.mDeleteMenuItem.ShowShortcutKeys = true;
-            this.mDeleteMenuItem.ShortcutKeys = Keys.Delete;
+            // Only shown: under Mono a context menu's shortcut key is taken in the whole form and
+            // raises only the item's Click, not ItemClicked, so the key is left to the form, which
+            // hands it on to OnKeyDownEvent.
+            this.mDeleteMenuItem.ShortcutKeyDisplayString = "Delete";
 
             this.mContextMenuStrip = new ContextMenuStrip();
             this.mContextMenuStrip.Items.AddRange(new ToolStripItem[] {

@@ -453,14 +453,12 @@ namespace _landeVel
 				lock (Lock)
 				{
 					if (ConnectedDevice != null)
-						Ftdi.Close();
+						Disconnect(ConnectedDevice);
 					if (!Devices.ContainsKey(device.SerialNumber))
 						return null;
 
 					var ftdiDevice = ((FtdiDevice)device);
-					// The location id is cast to a byte here, so only its low 8 bits reach the
-					// constructor.
-					var eepromDevice = new FTDevice(Ftdi, (byte)ftdiDevice.LocationId);
+					var eepromDevice = new FTDevice(Ftdi, (uint)ftdiDevice.LocationId);
 					if (FtdiScanner.ReadandParseDevice(eepromDevice, (uint)ftdiDevice.LocationId, UpdateReadProgress))
 						return eepromDevice;
 				}
@@ -478,7 +476,7 @@ namespace _landeVel
             {
                 var ftdiDevice = ((FtdiDevice)device);
                 if (ConnectedDevice != null)
-                    Ftdi.Close();
+                    Disconnect(ConnectedDevice);
 
                 if (!ftdiDevice.IsFT232R)
                     return false;

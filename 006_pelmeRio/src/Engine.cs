@@ -248,6 +248,7 @@ namespace _pelmeRio
                     if (value.Length == 2)
                     {
                         parameter.DataUpdate(value);
+                        IsRunning = true;
                     }
                 }
             }

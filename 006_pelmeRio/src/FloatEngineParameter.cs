@@ -84,21 +84,18 @@ namespace _pelmeRio
             lValue = Truncate(lValue, 2);
 
             var value = lValue;
-            // A jump above 10 percent of the range moves only a tenth of the way; from 0 towards
-            // 50 in 0..100 it gives 5.
-            if (Math.Abs(value - LastValue)/Math.Abs(MaxValue - MinValue) > 0.1)
+            // Outside an animation, a jump above 10 percent of the range moves only a tenth of the
+            // way; from 0 towards 50 in 0..100 it gives 5.
+            if (!IsAnimating && Math.Abs(value - LastValue)/Math.Abs(MaxValue - MinValue) > 0.1)
             {
                 value = ((LastValue*9) + (lValue*1))/10;
             }
 
             // Steps below MinimumDifference are neither shown nor raised, so LastValue stays put
-            // until the change is large enough.
-            if (Math.Abs(value - LastValue) >= MinimumDifference)
+            // until the change is large enough; the animator's steps are always taken.
+            if (IsAnimating || Math.Abs(value - LastValue) >= MinimumDifference)
             {
-                if (!IsAnimating)
-                {
-                    CurrentValue = value;
-                }
+                CurrentValue = value;
 
                 LastValue = CurrentValue;
 

@@ -45,7 +45,7 @@ namespace _pelmeRio.Tune
             this.Parameters.Add(CurrentEngineParameters.TEMP, AddFloatParameter(CurrentEngineParameters.TEMP, "Temp", -20f, 100f, 0f, 0, 130, 0.1f));
 
             //A
-            this.Parameters.Add(CurrentEngineParameters.COIL_CURRENT, AddFloatParameter(CurrentEngineParameters.BATTERY_VOLTAGE, "CoilCurrent", 0f, 1f, 0f, 0, 51, 0.1f));
+            this.Parameters.Add(CurrentEngineParameters.COIL_CURRENT, AddFloatParameter(CurrentEngineParameters.BATTERY_VOLTAGE, "CoilCurrent", 0f, 1f, 0f, 0, 51, 0.01f));
         }
 
         protected override bool IsValidDevice(string pDescription)

@@ -61,7 +61,7 @@ namespace _pelmeRio.Tune
             if (this.mReceivedSettings.Contains("\rv@\r"))
             {
                 this.mReceivedSettingsCommand = true;
-                mReceivedSettings = mReceivedSettings.Replace("\rv@\r", "");
+                mReceivedSettings = mReceivedSettings.Substring(mReceivedSettings.IndexOf("\rv@\r") + 4);
             }
 
             if (this.mReceivedSettingsCommand)

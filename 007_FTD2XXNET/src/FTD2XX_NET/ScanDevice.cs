@@ -15,8 +15,8 @@ namespace FTD2XX_NET
         public FTDI d2xx { get; set; } = new FTDI();
 
         /// <summary>
-        /// Only FT232R devices are read and appended to deviceList; the returned count stays zero
-        /// because nothing increments it.
+        /// Only FT232R devices are read and appended to deviceList; returns how many were
+        /// appended.
         /// </summary>
         public uint ScanForDevices(ref List<FTDevice> deviceList, FTDIreprogrammer.UpdateReadProgressDelegate updateReadStatus)
         {
@@ -61,6 +61,7 @@ namespace FTD2XX_NET
 
                                     device.isTemplate = false;
                                     deviceList.Add(device);
+                                    deviceCount++;
                                 }
                                 break;
                             }
@@ -136,7 +137,7 @@ namespace FTD2XX_NET
                             {
                                 ushort data = 0;
                                 d2xx.OpenByLocation(devices[i].LocId);
-                                // Unlike the scan, the handle stays open through the read because
+                                // The handle stays open through the read because
                                 // ProgramDevice requires an open handle and closes it itself.
                                 if (d2xx.IsOpen)
                                 {
@@ -152,7 +153,8 @@ namespace FTD2XX_NET
 
                                     // The location argument is unused by ProgramDevice, so zero is
                                     // passed.
-                                    this.ProgramDevice(ft232, 0);
+                                    if (this.ProgramDevice(ft232, 0) == 0)
+                                        programmedDevs++;
 
                                     // ProgramDevice has already closed the handle, so this close
                                     // repeats it when bit 0 of word 0 is clear.

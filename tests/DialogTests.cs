@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using _galreLin;
@@ -7,6 +8,7 @@ using _galreLin.Properties;
 using _landeVel;
 using _lanbeTo;
 using _pelmeRio;
+using _pelmeRio.Tune;
 using FullScreenMode;
 using Xunit;
 
@@ -94,6 +96,29 @@ namespace Tune.Tests
                 Application.DoEvents();
                 Assert.Equal("A0123" + System.Environment.NewLine, Find<UberTextBox>(lForm, "mTxtReceived").GetText());
                 Assert.Equal("Device connected" + System.Environment.NewLine, Find<TextBox>(lForm, "mTxtConnection").Text);
+            }
+        }
+
+        [Fact]
+        public void ImportDialogOpensOnTheHomeFolderWhereThereIsNoDesktopAndListsItsTimingFiles()
+        {
+            // Mono takes the Desktop from XDG_DESKTOP_DIR, here a folder that does not exist.
+            System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Settings.Default.importDirectory = "";
+            string lHome = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile);
+            try
+            {
+                using (ImportFromFileDialog lDialog = new ImportFromFileDialog(1, new CurveReaderWriter(null)))
+                {
+                    lDialog.Show();
+                    Assert.Equal(lHome, lDialog.Controls.Find("lblImportDirectory", true).Single().Text);
+                    Assert.Equal(new DirectoryInfo(lHome).GetFiles().Where(f => new[] { ".xml", ".123", ".torvolio" }.Contains(f.Extension.ToLower())).Select(f => f.Name).OrderBy(n => n),
+                        ((ListView)lDialog.Controls.Find("_filesListView", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n));
+                }
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", null);
             }
         }
 

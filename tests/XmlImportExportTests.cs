@@ -102,8 +102,10 @@ namespace Tune.Tests
 
             IgnitionTiming lTiming = mImportExport.ConvertTuneToIgnitionTiming(mReaderWriter, pId, lTune);
 
-            Assert.Same(mReaderWriter.IgnitionTimingDefinitions[pId - 1], lTiming);
-            Assert.Empty(mReaderWriter.IgnitionTimingDefinitions[2 - pId].AdvanceCurve.Points);
+            Assert.Equal(pId, lTiming.Id);
+            Assert.Equal(mReaderWriter.IgnitionTimingDefinitions[pId - 1].OffsetROM, lTiming.OffsetROM);
+            // The definitions, which the curves panel may be showing, are left as they were.
+            Assert.Empty(mReaderWriter.IgnitionTimingDefinitions[pId - 1].AdvanceCurve.Points);
         }
     }
 }

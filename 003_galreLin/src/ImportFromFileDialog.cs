@@ -58,13 +58,15 @@ namespace _galreLin
 			_path = Settings.Default.importDirectory;
 			// Directory.Exists returns false for null or empty, so a missing setting falls
 			// through. The order is: the saved folder, then "galreLin Samples" under Documents,
-			// then the Desktop.
+			// then the Desktop, then the home folder.
 			if (!Directory.Exists(_path) || string.IsNullOrEmpty(_path))
 			{
 				_path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "galreLin Samples");
 				if (!Directory.Exists(_path))
 				{
 					_path = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+					if (!Directory.Exists(_path))
+						_path = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 				}
 			}
 

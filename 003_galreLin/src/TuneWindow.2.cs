@@ -245,8 +245,7 @@ namespace _galreLin
         }
 
         /// <summary>
-        /// Runs before any instance exists. 19200 baud is the default until a TUNE2 unit is
-        /// discovered.
+        /// Runs before any instance exists. 19200 baud is the default until a unit is discovered.
         /// </summary>
         static TuneWindow()
         {
@@ -529,8 +528,8 @@ namespace _galreLin
         }
 
         /// <summary>
-        /// Only units whose USB description matches one of these names are connected. The TUNE2
-        /// description switches the shared baud rate to 38400 before connecting.
+        /// Only units whose USB description matches one of these names are connected, the TUNE2
+        /// description at 38400 baud and the others at 19200.
         /// </summary>
         public void OnDeviceDiscoveredEvent(Device pDevice)
         {
@@ -543,8 +542,7 @@ namespace _galreLin
             UpdateConnectionLog("Device discovered : " + pDevice.SerialNumber);
             if (pDevice.Description == "GALRELIN" || pDevice.Description == "torvolio TUNE" || pDevice.Description=="torvolio\\TUNE" || pDevice.Description =="torvolio\\TUNE2")
             {
-                if (pDevice.Description == "torvolio\\TUNE2")
-                    _baudRate = 38400;
+                _baudRate = pDevice.Description == "torvolio\\TUNE2" ? 38400 : 19200;
                 // Connects only when nothing is connected or the current connection had an I/O
                 // error, so a second unit does not replace the first.
                 if (_deviceIOError || _connectedDevice == null)
@@ -981,8 +979,8 @@ namespace _galreLin
             
             _activePanel.OnKeyDownEvent(pE, pE.Shift);
 
-            // Keys the dashboard did not handle are sent to the unit as lower-case letters or
-            // digits. The T key sends "t", the same command as Enable Tuning.
+            // Letter keys A-Z and digit keys the dashboard did not handle are sent to the unit as
+            // lower-case letters or digits. The T key sends "t", the same command as Enable Tuning.
             if (_activePanel == _dashboardPanel && !pE.Handled)
             {
                 // Send this also to the serial port, so it
@@ -990,7 +988,7 @@ namespace _galreLin
                 if (_connectedDevice != null)
                 {
                     char c = (char)pE.KeyValue;
-                    if (Char.IsLetter(c) || Char.IsDigit(c))
+                    if ((c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9'))
                     {
                         string s = ((char)pE.KeyValue).ToString().ToLower();
                         _deviceConnection.Write(s);
@@ -1370,12 +1368,12 @@ namespace _galreLin
 
         /// <summary>
         /// Cuts toward zero rather than rounding. With one digit, 12.57 gives 12.5 and -3.46 gives
-        /// -3.4.
+        /// -3.4. The value is cut in decimal as it is shown, so 12.7f (12.6999998) stays 12.7.
         /// </summary>
         private static float Truncate(float value, int digits)
         {
-            double mult = Math.Pow(10.0, digits);
-            return (float)(Math.Truncate(mult * value) / mult);
+            decimal mult = (decimal)Math.Pow(10.0, digits);
+            return (float)(Math.Truncate(mult * (decimal)value) / mult);
         }
 
         private void OnCheckForUpdateMenuItemClick(object sender, EventArgs e)

@@ -12,8 +12,8 @@ namespace _galreLin
 {
     /// <summary>
     /// Reads and writes timing files (a Tune) against the schema embedded under the given manifest
-    /// name, and turns a read Tune into one of the reader-writer's ignition timings. Each problem
-    /// found is kept in Errors or ConvertErrors as one line of text.
+    /// name, and turns a read Tune into an ignition timing laid out as one of the reader-writer's.
+    /// Each problem found is kept in Errors or ConvertErrors as one line of text.
     /// </summary>
     public class XMLImportExport
     {
@@ -86,14 +86,17 @@ namespace _galreLin
         }
 
         /// <summary>
-        /// Refills the definition with the id pActiveCurveId: its points, the RPM limit and the MAP
-        /// start (as StartVacuumRPM). Null when a point breaks the curve rules.
+        /// Fills a new timing laid out as the definition with the id pActiveCurveId: its points, the
+        /// RPM limit and the MAP start (as StartVacuumRPM). The definition itself, which the curves
+        /// panel may be showing, is left as it is. Null when a point breaks the curve rules.
         /// </summary>
         public IgnitionTiming ConvertTuneToIgnitionTiming(CurveReaderWriter pReaderWriter, int pActiveCurveId, Tune pTune)
         {
             mConvertErrors.Clear();
-            IgnitionTiming lTiming = pReaderWriter.IgnitionTimingDefinitions.Find(t => t.Id == pActiveCurveId);
-            lTiming.Clear();
+            IgnitionTiming lDefinition = pReaderWriter.IgnitionTimingDefinitions.Find(t => t.Id == pActiveCurveId);
+            IgnitionTiming lTiming = new IgnitionTiming(lDefinition.Id, lDefinition.OffsetROM,
+                new Curve(CurveType.ADVANCE, lDefinition.AdvanceCurve.OffsetRom, lDefinition.AdvanceCurve.FirstPointIndex),
+                new Curve(CurveType.VACUUM, lDefinition.VacuumCurve.OffsetRom, lDefinition.VacuumCurve.FirstPointIndex));
             lTiming.MaxRPM = pTune.IgnitionCurves.AdvanceCurve.MaxRPM;
             lTiming.StartVacuumRPM = pTune.IgnitionCurves.VacuumCurve.StartMAP;
 

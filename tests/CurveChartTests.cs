@@ -150,6 +150,30 @@ namespace Tune.Tests
         }
 
         [Fact]
+        public void ADoubleClickAwayFromThePointsInsertsNoPointPastTen()
+        {
+            Show(CurveType.Advance);
+            foreach (int lRPM in new[] { 1000, 3000, 4000, 6000, 7000 })
+                mCurve.InsertRPMPoint(lRPM, 15);
+            mCurveChart.SetCurve(mCurve);
+            // As the curves panel inserts, shutting insert off at ten points.
+            mCurveChart.InsertCurvePointEvent += (pRPM, pDegrees) =>
+            {
+                mCurve.InsertRPMPoint(pRPM, pDegrees);
+                mCurveChart.SetCurve(mCurve);
+                mCurveChart.EnableInsert(mCurve.Points.Count < Curve.MAX_NR_POINTS);
+            };
+            foreach (int lRPM in new[] { 4500, 5500 })
+            {
+                // The double-click inserts where the pointer is.
+                Cursor.Position = Chart.PointToScreen(Pixel(lRPM, 35));
+                Mouse("MouseDown", Pixel(lRPM, 35));
+                Mouse("DoubleClick", Pixel(lRPM, 35));
+            }
+            Assert.Equal(new double[] { 0, 1000, 2000, 3000, 4000, 4500, 5000, 6000, 7000, 8000 }, mCurve.Points.Select(p => p.RPM));
+        }
+
+        [Fact]
         public void DragKeysAndDeleteReportTheSelectedPointOfTheCurve()
         {
             Show(CurveType.Advance);

@@ -740,7 +740,7 @@ namespace _galreLin
                     else
                     {
                         mDeleteMenuItem.Enabled = false;
-                        mInsertMenuItem.Enabled = true;
+                        mInsertMenuItem.Enabled = mCurve.Points.Count < Curve.MAX_NR_POINTS;
                         double xValue = mChartArea.AxisX.PixelPositionToValue(pE.X);
                         // Clicks within 0.5 of vacuum 100 may not insert a point there.
                         if (mCurve.Type == CurveType.Vacuum && xValue >= 99.5 && xValue <= 100.5)
@@ -824,6 +824,8 @@ namespace _galreLin
 
         private void OnContextMenuItemClicked(object sender, ToolStripItemClickedEventArgs pE)
         {
+            // Closed first: under Mono the menu stays open once the handler disables its item.
+            mContextMenuStrip.Close();
             if (pE.ClickedItem.Name == "InsertItem")
             {
                 //convert screen to client coordinates

@@ -333,13 +333,16 @@ namespace _galreLin {
 
         /// <summary>
         /// Drops the loaded timing and clears all four displays, so DetermineState lands in the
-        /// all-disabled branch.
+        /// all-disabled branch. A store the unplug cut off is reported as failed.
         /// </summary>
         public void Disconnect() {
             if (this.InvokeRequired) {
                 this.BeginInvoke(new BasePanel.EmptyInvoker(Disconnect));
             } else {
                 base.Disconnect();
+                if (this._storingCurve) {
+                    this.FinishedStoringIgnitionTiming(false);
+                }
                 this._deviceConnected = false;
                 this.mAdvanceCurve.ClearCurve();
                 this.mVacuumCurve.ClearCurve();

@@ -578,6 +578,18 @@ namespace _galreLin
                 _failureReadingSettings = false;
                 _readingSettings = false;
                 _settingsRead = false;
+                // A read or store the unplug cut off ends here, and live data is parsed again.
+                if (_curvesPanel.RetrievingCurve)
+                {
+                    _curveReaderWriter.CancelReading();
+                    OnIgnitionTimingReadingFailedEvent();
+                }
+                if (_storingCurves)
+                {
+                    _deviceConnection.CharacterReceivedEvent +=
+                        OnCharacterReceived;
+                    _storingCurves = false;
+                }
                 _dashboardPanel.Disconnect();
                 _curvesPanel.Disconnect();
             

@@ -1370,12 +1370,12 @@ namespace _galreLin
 
         /// <summary>
         /// Cuts toward zero rather than rounding. With one digit, 12.57 gives 12.5 and -3.46 gives
-        /// -3.4.
+        /// -3.4. The product is cut at float precision, so 28.4 (28.399999 as a double) stays 28.4.
         /// </summary>
         private static float Truncate(float value, int digits)
         {
             double mult = Math.Pow(10.0, digits);
-            return (float)(Math.Truncate(mult * value) / mult);
+            return (float)(Math.Truncate((float)(mult * value)) / mult);
         }
 
         private void OnCheckForUpdateMenuItemClick(object sender, EventArgs e)

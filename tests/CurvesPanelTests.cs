@@ -1,10 +1,8 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using _galreLin;
 using _lanbeTo;
@@ -13,6 +11,7 @@ using Dundas.Charting.WinControl;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
+using static Tune.Tests.Waiting;
 
 namespace Tune.Tests
 {
@@ -53,17 +52,6 @@ namespace Tune.Tests
             foreach (int lVacuumValue in new[] { 0, 50, 100, 200 })
                 lVacuum.InsertVacuumPoint(lVacuumValue, lVacuumValue < 100 ? 10 : lVacuumValue == 100 ? 0 : -10);
             return new IgnitionTiming(1, 0, lAdvance, lVacuum) { MaxRPM = 6500, StartVacuumRPM = 1500 };
-        }
-
-        private static void WaitFor(Func<bool> pCondition)
-        {
-            Stopwatch lWatch = Stopwatch.StartNew();
-            while (!pCondition() && lWatch.ElapsedMilliseconds < 5000)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.True(pCondition());
         }
 
         private IgnitionTiming Display(IgnitionTiming pTiming)

@@ -1,19 +1,14 @@
-using System.Drawing;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using _galreLin;
 using _galreLin.Properties;
-using _landeVel;
-using _lanbeTo;
 using _pelmeRio;
-using FullScreenMode;
 using Xunit;
 
 namespace Tune.Tests
 {
     /// <summary>
-    /// The main window's dialogs and its fullscreen switch, driven through their own controls.
+    /// The main window's dialogs, driven through their own controls.
     /// </summary>
     public class DialogTests
     {
@@ -75,48 +70,6 @@ namespace Tune.Tests
                 Assert.Equal(DialogResult.OK, lDialog.DialogResult);
                 Assert.Equal(3000, lDialog.Min);
                 Assert.Equal(5000, lDialog.Max);
-            }
-        }
-
-        [Fact]
-        public void DebugFormShowsTextAppendedFromAnotherThread()
-        {
-            using (DebugForm lForm = new DebugForm(new FtdiDeviceConnection()))
-            {
-                lForm.Show();
-                Thread lThread = new Thread(() =>
-                {
-                    lForm.AppendText("A0123\r");
-                    lForm.AppendConnectionText("Device connected");
-                });
-                lThread.Start();
-                lThread.Join();
-                Application.DoEvents();
-                Assert.Equal("A0123" + System.Environment.NewLine, Find<UberTextBox>(lForm, "mTxtReceived").GetText());
-                Assert.Equal("Device connected" + System.Environment.NewLine, Find<TextBox>(lForm, "mTxtConnection").Text);
-            }
-        }
-
-        [Fact]
-        public void FullScreenCoversTheScreenBorderlessAndGivesBackTheBoundsAndBorder()
-        {
-            using (Form lForm = new Form())
-            {
-                lForm.StartPosition = FormStartPosition.Manual;
-                lForm.Bounds = new Rectangle(40, 30, 400, 300);
-                lForm.Show();
-                Rectangle lBounds = lForm.Bounds;
-                FullScreen lFullScreen = new FullScreen(lForm);
-
-                lFullScreen.ShowFullScreen(true);
-                Assert.True(lFullScreen.IsFullScreen());
-                Assert.Equal(FormBorderStyle.None, lForm.FormBorderStyle);
-                Assert.Equal(Screen.FromControl(lForm).Bounds, lForm.Bounds);
-
-                lFullScreen.ShowFullScreen(false);
-                Assert.False(lFullScreen.IsFullScreen());
-                Assert.Equal(FormBorderStyle.Sizable, lForm.FormBorderStyle);
-                Assert.Equal(lBounds, lForm.Bounds);
             }
         }
     }

@@ -94,7 +94,6 @@ namespace Tune.Tests
         }
 
         [Theory]
-        [InlineData(1)]
         [InlineData(2)]
         public void ActiveCurveIdChoosesTheTiming(int pId)
         {

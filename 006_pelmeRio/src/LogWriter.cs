@@ -113,14 +113,14 @@ namespace _pelmeRio
         //-------------------------------------------------------------------------
         public void LogLine(string pText)
         {
-            Log(pText + Environment.NewLine);
+            // Log already ends the line.
+            Log(pText);
         }
         //-------------------------------------------------------------------------
         public void Log(string pText)
         {
-            // Log already adds a line break, so text coming through LogLine ends with two. The
-            // stamp is 24-hour with milliseconds after a colon, e.g. "14:05:09:123;" followed by
-            // the text.
+            // The stamp is 24-hour with milliseconds after a colon, e.g. "14:05:09:123;" followed
+            // by the text and a line break.
             string txt = DateTime.Now.ToString("HH:mm:ss:fff") + ";" + pText + Environment.NewLine;
             LogNoStamp(txt);
         }

@@ -129,7 +129,7 @@ namespace _pelmeRio.LPG
                             this.mReadSettingsTimeoutTimer.Elapsed -= new ElapsedEventHandler(OnFailureReadSettings);
                             this.mReadSettingsTimeoutTimer.Stop();
                             this.mReadSettingsTimeoutTimer.Dispose();
-                            this.mReceivedSettingsCommand = true;
+                            this.mReceivedSettingsCommand = false;
                             this.InvokeSettingsReadEvent(this.mConnectedDevice, this);
                             return;
                         }
@@ -191,6 +191,9 @@ namespace _pelmeRio.LPG
         {
             this.mExpectedValueUpdateEcho = pValue;
             this.mWaitingForValueUpdate = true;
+            // Dropped first, so a second update, or one sent while a read is pending, does not
+            // add the handler twice.
+            this.mConnection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(OnCharacterReceived);
             this.mConnection.CharacterReceivedEvent += new _123Connection.DeviceConnection.CharacterReceived(OnCharacterReceived);
 
             this.mConnection.WriteMultiChar(this.mExpectedValueUpdateEcho);

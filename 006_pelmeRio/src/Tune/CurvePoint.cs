@@ -31,9 +31,9 @@ namespace _pelmeRio.Tune
                 if (Vacuum > 200) { Vacuum = 200; }
                 if (Vacuum < 0) { Vacuum = 0; }
                 if (Vacuum < 100 && Degrees > 20) { Degrees = 20; }
-                if (Vacuum < 100 && Degrees < 0) { Degrees = 0; }
-                // Exactly 100 vacuum matches neither branch, so its degrees are not clamped.
-                if (Vacuum > 100 && Degrees > 0) { Degrees = 0; }
+                // Exactly 100 vacuum matches both sides, so its degrees are clamped to 0.
+                if (Vacuum <= 100 && Degrees < 0) { Degrees = 0; }
+                if (Vacuum >= 100 && Degrees > 0) { Degrees = 0; }
                 if (Vacuum > 100 && Degrees < -20) { Degrees = -20; }
             }
 
@@ -57,13 +57,11 @@ namespace _pelmeRio.Tune
             int retVal = 0;
             if (IsRPM)
             {
-                // Truncating the difference makes values under 1 apart compare equal, e.g. 1000.4
-                // and 1000.9.
-                retVal = (int)(RPM - p.RPM);
+                retVal = RPM.CompareTo(p.RPM);
             }
             else
             {
-                retVal = (int)(Vacuum - p.Vacuum);
+                retVal = Vacuum.CompareTo(p.Vacuum);
             }
             return retVal;
         }

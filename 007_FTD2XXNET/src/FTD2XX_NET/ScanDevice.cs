@@ -156,9 +156,9 @@ namespace FTD2XX_NET
                                     if (this.ProgramDevice(ft232, 0) == 0)
                                         programmedDevs++;
 
-                                    // ProgramDevice has already closed the handle, so this close
-                                    // repeats it when bit 0 of word 0 is clear.
-                                    if ((data & 0x1) != 0x01)
+                                    // ProgramDevice closes the handle once it has programmed; a
+                                    // device it refused, e.g. for too long strings, is closed here.
+                                    if (d2xx.IsOpen)
                                         d2xx.Close();
                                 }
                                 break;
@@ -278,9 +278,9 @@ namespace FTD2XX_NET
             if (d2xx.IsOpen)
             {
                 ftStatus = d2xx.EraseEEPROM();
-                // Marked blank whenever the device opened, even if the erase returned an error
-                // status.
-                ft.EEPROMBlank = true;
+                // Marked blank only when the erase succeeded.
+                if (ftStatus == FTDI.FT_STATUS.FT_OK)
+                    ft.EEPROMBlank = true;
                 d2xx.Close();
             }
 

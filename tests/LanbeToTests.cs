@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using _cynoza;
@@ -88,6 +89,53 @@ namespace Tune.Tests
 
             lIndicator.DataUpdate("10");
             Assert.False(lIndicator.ShiftActive);
+        }
+
+        [Fact]
+        public void CurveShiftIndicatorValueDrawsTheLightAndTheCurveAtTheirLocations()
+        {
+            Bitmap lLight = new Bitmap(20, 10);
+            Bitmap lCurve = new Bitmap(20, 10);
+            using (Graphics lGraphics = Graphics.FromImage(lLight))
+                lGraphics.Clear(Color.Red);
+            using (Graphics lGraphics = Graphics.FromImage(lCurve))
+                lGraphics.Clear(Color.Blue);
+            List<Image> lFrames = new List<Image> { lCurve };
+            CurveShiftIndicatorValue lIndicator = new CurveShiftIndicatorValue(5, "shift", new Point(10, 20), new Point(50, 20),
+                new Size(20, 10), 0, lLight, lLight, lCurve, lCurve, lFrames, lFrames);
+            lIndicator.Resize(new Size(20, 10));
+
+            using (Bitmap lSurface = new Bitmap(100, 50))
+            using (Graphics lGraphics = Graphics.FromImage(lSurface))
+            {
+                lIndicator.Paint(lGraphics);
+                Assert.Equal(Color.Red.ToArgb(), lSurface.GetPixel(15, 25).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), lSurface.GetPixel(55, 25).ToArgb());
+                Assert.Equal(0, lSurface.GetPixel(5, 5).A);
+            }
+        }
+
+        [Fact]
+        public void SmoothTabButtonRepaintsWhenAnotherTabIsClicked()
+        {
+            using (Form lForm = new Form())
+            {
+                SmoothTabButton lTabs = new SmoothTabButton();
+                lTabs.Init(new List<Image> { new Bitmap(300, 30), new Bitmap(300, 30) });
+                lTabs.Resize(new Size(300, 30));
+                lForm.Controls.Add(lTabs);
+                lForm.Show();
+                List<int> lSelected = new List<int>();
+                lTabs.TabSelectedEvent += lSelected.Add;
+                int lInvalidated = 0;
+                lTabs.Invalidated += (pSender, pE) => lInvalidated++;
+
+                // 250 of 300 pixels lies in the second of two tabs.
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(lTabs, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 10, 0) });
+                Assert.Equal(new[] { 1 }, lSelected);
+                Assert.True(lInvalidated > 0);
+            }
         }
 
         [Fact]

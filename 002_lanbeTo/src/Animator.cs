@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Timers;
 
 using _pelmeRio;
@@ -58,11 +59,18 @@ namespace _lanbeTo
             OnBeginEvent();
         }
 
+        /// <summary>
+        /// Only the first call after Start stops the timer and raises endEvent; a later tick that was
+        /// already queued or running then does nothing here.
+        /// </summary>
         public void Stop()
         {
-            mAnimationTimer.Elapsed -= new ElapsedEventHandler(Elapsed);
-            mAnimationTimer.Stop();
-            mAnimationTimer.Dispose();
+            System.Timers.Timer lTimer = Interlocked.Exchange(ref mAnimationTimer, null);
+            if (lTimer == null)
+                return;
+            lTimer.Elapsed -= new ElapsedEventHandler(Elapsed);
+            lTimer.Stop();
+            lTimer.Dispose();
             OnEndEvent();
         }
 

@@ -103,6 +103,8 @@ namespace _lanbeTo
             mFileLightSoff = pLightSoff;
             mFileCurve1 = pCurve1Image;
             mFileCurve2 = pCurve2Image;
+            LocationS = pLocationS;
+            LocationCurve = pLocationCurve;
 
             // The gap scales with the display. Example: 20 * 0.5 gives 10.
             mGap = (int)(mDefaultGap * SizePercentage);
@@ -135,24 +137,28 @@ namespace _lanbeTo
             mNormalCurve1 = ImageUtil.ResizeImage(mFileCurve1, new Size(lWidth, lHeight), ref mSizePercentage);
             mNormalCurve2 = ImageUtil.ResizeImage(mFileCurve2, new Size(lWidth, lHeight), ref mSizePercentage);
             
-            // The curve 1 image is shown until ActiveCurve is set again.
-            mNormalCurve = mNormalCurve1;
+            // The image of the active curve; curve 1 until a curve is set.
+            mNormalCurve = mActiveCurve == 2 ? mNormalCurve2 : mNormalCurve1;
 
             // Elapsed reads the tune lists on the timer thread, so the animation stops before the
             // lists are rebuilt. It restarts at frame 0 afterwards.
             if (IsTuning)
                 StopAnimation();
 
-            mCurve1TuneImages.Clear();
-            mCurve2TuneImages.Clear();
-            foreach (Image fImage in mFileCurve1TuneImages)
+            // A tick already running when the timer stopped finishes before the lists change.
+            lock (mCurve1TuneImages)
             {
-                mCurve1TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
-            }
+                mCurve1TuneImages.Clear();
+                mCurve2TuneImages.Clear();
+                foreach (Image fImage in mFileCurve1TuneImages)
+                {
+                    mCurve1TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
+                }
 
-            foreach (Image fImage in mFileCurve2TuneImages)
-            {
-                mCurve2TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
+                foreach (Image fImage in mFileCurve2TuneImages)
+                {
+                    mCurve2TuneImages.Add(ImageUtil.ResizeImage(fImage, new Size(lWidth, lHeight), ref mSizePercentage));
+                }
             }
 
             
@@ -194,35 +200,38 @@ namespace _lanbeTo
 
         private void Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (mWaitCounter == 0)
+            lock (mCurve1TuneImages)
             {
-                mAnimationIndex++;
-                // The wrap point uses the count of the curve 1 list for both curves. The curve 2
-                // list needs at least as many frames.
-                if (mAnimationIndex == mCurve1TuneImages.Count)
+                if (mWaitCounter == 0)
                 {
-                    mAnimationIndex = 0;
-                }
-                if (mActiveCurve == 1)
-                {
-                    mTuneCurve = mCurve1TuneImages[mAnimationIndex];
-                }
-                if (mActiveCurve == 2)
-                {
-                    mTuneCurve = mCurve2TuneImages[mAnimationIndex];
-                }
+                    mAnimationIndex++;
+                    // The wrap point uses the count of the curve 1 list for both curves. The curve 2
+                    // list needs at least as many frames.
+                    if (mAnimationIndex == mCurve1TuneImages.Count)
+                    {
+                        mAnimationIndex = 0;
+                    }
+                    if (mActiveCurve == 1)
+                    {
+                        mTuneCurve = mCurve1TuneImages[mAnimationIndex];
+                    }
+                    if (mActiveCurve == 2)
+                    {
+                        mTuneCurve = mCurve2TuneImages[mAnimationIndex];
+                    }
 
-                /* trigger the repaint */
-                OnValueUpdateEvent(this.Key, this.CurrentValue);
-                // Frame 6 and frame 0 each hold for 5 ticks. This gives two pauses in each cycle.
-                if (mAnimationIndex == 6 || mAnimationIndex == 0)
-                {
-                    mWaitCounter = WAIT_NR;
+                    /* trigger the repaint */
+                    OnValueUpdateEvent(this.Key, this.CurrentValue);
+                    // Frame 6 and frame 0 each hold for 5 ticks. This gives two pauses in each cycle.
+                    if (mAnimationIndex == 6 || mAnimationIndex == 0)
+                    {
+                        mWaitCounter = WAIT_NR;
+                    }
                 }
-            }
-            else
-            {
-                mWaitCounter--;
+                else
+                {
+                    mWaitCounter--;
+                }
             }
 
 
@@ -362,6 +371,9 @@ namespace _lanbeTo
                 pG.DrawImageUnscaled(lCurveImage, 0, 0);
 
             lMatrix.Translate(-LocationCurve.X, -LocationCurve.Y);
+            pG.ResetTransform();
+            lMatrixS.Dispose();
+            lMatrix.Dispose();
 
           
         }

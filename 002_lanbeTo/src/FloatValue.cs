@@ -121,6 +121,14 @@ namespace _lanbeTo
             Size = pNewSize;
 
 
+            // The images and brush of the previous size are released before they are replaced.
+            if (mBackgroundBrush != null)
+            {
+                mBackgroundBrush.Dispose();
+                mBackgroundImage.Dispose();
+                mNeedleImage.Dispose();
+            }
+
             // The background is resized first because it sets mSizePercentage through ref, and the
             // needle and digit sizes below are scaled from it.
             mBackgroundImage = ImageUtil.ResizeImage(mFileBackgroundImage, Size, ref mSizePercentage);
@@ -130,6 +138,7 @@ namespace _lanbeTo
             // it.
             if (mHasAlternateBackground && mAlternateBackgroundImage != null)
             {
+                mAlternateBackgroundImage.Dispose();
                 mAlternateBackgroundImage = ImageUtil.ResizeImage(mFileAlternateBackgroundImage, Size, ref mSizePercentage);
             }
 
@@ -155,10 +164,13 @@ namespace _lanbeTo
                     }
                     else
                     {
+                        mDigitImages[pair.Key].Dispose();
                         mDigitImages[pair.Key] = lDigitImage;
                     }
                 }
 
+                if (mDotImage != null)
+                    mDotImage.Dispose();
                 mDotImage = ImageUtil.ResizeImage(mFileDotImage, lDigitSize, ref mSizePercentage);
             }
         }
@@ -177,8 +189,7 @@ namespace _lanbeTo
             // FormatException.
             float lInputValue = (float)int.Parse(pData, System.Globalization.NumberStyles.HexNumber);  // don't use this for analog ctrl
 
-            // This runs before ProcessDataUpdate, so the raw value comes from the display fraction
-            // as it stood before this reading.
+            // The raw value is the reading mapped onto the value range, without smoothing.
             SetRawInputValue(lInputValue);
             ProcessDataUpdate(lInputValue);
         }
@@ -209,7 +220,7 @@ namespace _lanbeTo
 
         public override void SetRawInputValue(float pInputValue)
         {
-            CurrentRawValue = MinValue + mDisplayFraction * Math.Abs(MaxValue - MinValue);
+            CurrentRawValue = MinValue + (pInputValue - MinInputValue) / (MaxInputValue - MinInputValue) * Math.Abs(MaxValue - MinValue);
             CurrentRawValue = Truncate(CurrentRawValue, 2);
         }
 
@@ -306,6 +317,8 @@ namespace _lanbeTo
                 Region lBackgroundRegion = new Region(lBackgroundPath);
 
                 g.SetClip(lBackgroundRegion, CombineMode.Replace);
+                lBackgroundRegion.Dispose();
+                lBackgroundPath.Dispose();
 
                 
                 g.CompositingQuality = CompositingQuality.HighQuality;
@@ -421,9 +434,11 @@ namespace _lanbeTo
 
             lLCDTransform.Translate(-Location.X, -Location.Y);
 
-            // Clearing the round clip keeps later drawing on the same Graphics from being confined
-            // to this gauge.
+            // Clearing the round clip and the transform keeps later drawing on the same Graphics
+            // from being confined to this gauge or offset to it.
             g.ResetClip();
+            g.ResetTransform();
+            lLCDTransform.Dispose();
         }
    }
 }

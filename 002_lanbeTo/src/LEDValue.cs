@@ -82,9 +82,9 @@ namespace _lanbeTo
 
             mLightEon = ImageUtil.ResizeImage(mFileLightEon, Size, ref mSizePercentage);
 
-            // Here the other three images are scaled from the E-on file size.
-            int lWidth = (int)(mFileLightEon.Size.Width * SizePercentage);
-            int lHeight = (int)(mFileLightEon.Size.Height * SizePercentage);
+            // As in the constructor, the other three images take the E-off file size.
+            int lWidth = (int)(mFileLightEoff.Size.Width * SizePercentage);
+            int lHeight = (int)(mFileLightEoff.Size.Height * SizePercentage);
 
             mLightEoff = ImageUtil.ResizeImage(mFileLightEoff, new Size(lWidth, lHeight), ref mSizePercentage);
             mLightLoff = ImageUtil.ResizeImage(mFileLightLoff, new Size(lWidth, lHeight), ref mSizePercentage);
@@ -190,6 +190,9 @@ namespace _lanbeTo
             g.DrawImageUnscaled(lCurrentImageL, 0, 0);
 
             lRLCDTransform.Translate(-mLocationL.X, -mLocationL.Y);
+            g.ResetTransform();
+            lLCDTransform.Dispose();
+            lRLCDTransform.Dispose();
         }
 
     }

@@ -79,6 +79,12 @@ namespace _lanbeTo
     {
       Size = pNewSize;
 
+      if( mEnabledImage != null )
+      {
+        mEnabledImage.Dispose();
+        mDisabledImage.Dispose();
+        mMouseOverImage.Dispose();
+      }
       mEnabledImage = ImageUtil.ResizeImage( mFileEnabledImage, Size, ref mSizePercentage );
       mDisabledImage = ImageUtil.ResizeImage( mFileDisabledImage, Size, ref mSizePercentage );
       mMouseOverImage = ImageUtil.ResizeImage( mFileMouseOverImage, Size, ref mSizePercentage );

@@ -17,6 +17,11 @@ namespace _lanbeTo
       {
         components.Dispose();
       }
+      if( disposing )
+      {
+        mBrush.Dispose();
+        mFormat.Dispose();
+      }
       base.Dispose( disposing );
     }
 

@@ -45,6 +45,7 @@ namespace _lanbeTo
       if( tabID != SelectedTabIndex )
       {
         SelectedTabIndex = tabID;
+        Invalidate();
         InvokeTabSelectedEvent( SelectedTabIndex );
       }
     }
@@ -53,6 +54,10 @@ namespace _lanbeTo
     {
       Size = pNewSize;
 
+      foreach( Image image in mTabImages )
+      {
+        image.Dispose();
+      }
       mTabImages.Clear();
       foreach( Image image in mFileTabImages )
       {

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using _cynoza;
@@ -18,6 +20,11 @@ namespace Tune.Tests
         {
             foreach (Keys lKey in pKeys)
                 pBox.OnKeyDownEvent(new KeyEventArgs(lKey), false);
+        }
+
+        private static void Raise(Control pControl, string pOnEvent, EventArgs pE)
+        {
+            typeof(Control).GetMethod(pOnEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(pControl, new object[] { pE });
         }
 
         [Fact]
@@ -41,6 +48,47 @@ namespace Tune.Tests
                 Assert.Single(lInvalid);
                 Assert.Equal(new[] { 25.0 }, lUpdates);
                 Assert.Equal(25, lBox.Value);
+            }
+        }
+
+        [Fact]
+        public void SmoothTextBoxCommitsZeroShownAsEmptyTextAndRefusesALoneMinusOnLeaving()
+        {
+            using (SmoothTextBox lBox = new SmoothTextBox())
+            {
+                List<double> lInvalid = new List<double>();
+                List<double> lUpdates = new List<double>();
+                lBox.InValidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
+                lBox.ValueUpdateEvent += (pBox, pValue) => lUpdates.Add(pValue);
+                lBox.Value = 5;
+
+                // The default "#" format shows zero as empty text.
+                Type(lBox, Keys.End, Keys.Back, Keys.D0, Keys.Return);
+                Assert.Equal(new[] { 0.0 }, lUpdates);
+                Assert.Equal(0, lBox.Value);
+
+                // With the default minimum of 0 a lone minus is no number; leaving the box commits it.
+                Type(lBox, Keys.OemMinus);
+                Raise(lBox, "OnLeave", EventArgs.Empty);
+                Assert.True(double.IsNaN(Assert.Single(lInvalid)));
+                Assert.Single(lUpdates);
+                Assert.Equal(0, lBox.Value);
+            }
+        }
+
+        [Fact]
+        public void UberTextBoxCopiesOnlyOnceItHasTextAndKeepsItsLast500Lines()
+        {
+            using (UberTextBox lBox = new UberTextBox())
+            {
+                Raise(lBox, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.C));
+                lBox.AppendText("first");
+                Raise(lBox, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.C));
+
+                // Output without carriage returns is cut into lines of 79 characters.
+                lBox.AppendText("\r" + new string('x', 79 * 600));
+                Assert.Equal(500, lBox.Data.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length - 1);
+                Assert.DoesNotContain("first", lBox.Data);
             }
         }
 

@@ -159,10 +159,11 @@ namespace _lanbeTo
           }
         }
 
-        if (mText.Length > 0)
+        // float.TryParse uses the current culture. Text it cannot read, such as a lone minus with a
+        // minimum of 0, is NaN, which fails the range check below.
+        if (mText.Length > 0 && !float.TryParse(mText, out lNewValue))
         {
-          // float.Parse uses the current culture. Text it cannot read throws here.
-          lNewValue = float.Parse(mText);
+          lNewValue = float.NaN;
         }
 
         Boolean lValueOk = lNewValue >= MininumValue && lNewValue <= MaximumValue;
@@ -186,15 +187,15 @@ namespace _lanbeTo
         mText = mValue.ToString(DisplayFormat);
 
         // The value is parsed again from the formatted text so that mValue equals exactly what is
-        // displayed, including any digits DisplayFormat drops.
-        mValue = float.Parse(mText);
+        // displayed, including any digits DisplayFormat drops. Empty text, as "#" shows zero, is 0.
+        mValue = mText.Length > 0 ? float.Parse(mText) : 0;
 
         mCaretIndex = mText.Length;
 
-        // The change test uses the raw parsed number, but the event carries the rounded value.
-        if (mLastValue != lNewValue)
+        // The change test and the event both use the rounded value.
+        if (mLastValue != mValue)
         {
-          mLastValue = lNewValue;
+          mLastValue = mValue;
           OnValueUpdateEvent(mValue);
         }
 
@@ -392,14 +393,13 @@ namespace _lanbeTo
         {
           if (mText.Length > 0)
           {
-            String lDecimalSeperatorString = CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
+            String lDecimalSeperatorString = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
-            if (!mText.Contains(CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator))
+            if (!mText.Contains(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator))
             {
               if (mSelectionStartIndex != -1 && mSelectionStartIndex > 0)
               {
-                var lStringToReplace = mText.Substring(mSelectionStartIndex, mSelectionEndIndex);
-                mText = mText.Replace(lStringToReplace, lDecimalSeperatorString);
+                mText = mText.Remove(mSelectionStartIndex, mSelectionEndIndex - mSelectionStartIndex).Insert(mSelectionStartIndex, lDecimalSeperatorString);
                 mCaretIndex = mText.Length;
                 mSelectionStartIndex = -1;
               }
@@ -426,8 +426,7 @@ namespace _lanbeTo
             {
               if (mSelectionStartIndex != -1)
               {
-                var lStringToReplace = mText.Substring(mSelectionStartIndex, mSelectionEndIndex);
-                mText = mText.Replace(lStringToReplace, lTest.ToString());
+                mText = mText.Remove(mSelectionStartIndex, mSelectionEndIndex - mSelectionStartIndex).Insert(mSelectionStartIndex, lTest.ToString());
                 mCaretIndex = mText.Length;
                 mSelectionStartIndex = -1;
               }
@@ -523,6 +522,7 @@ namespace _lanbeTo
       if (mDrawCaretTimer != null)
       {
         mDrawCaretTimer.Stop();
+        mDrawCaretTimer.Dispose();
       }
 
       // Leaving the box commits the typed text the same way Return does.
@@ -601,14 +601,14 @@ namespace _lanbeTo
       {
         var lSelection = mText.Substring(mSelectionStartIndex, mSelectionEndIndex - mSelectionStartIndex);
         var lString1 = mText.Substring(0, mSelectionStartIndex);
-        var lString2 = mText.Substring(mSelectionEndIndex - mSelectionStartIndex, mText.Length - mSelectionEndIndex);
+        var lString2 = mText.Substring(mSelectionEndIndex, mText.Length - mSelectionEndIndex);
 
         var lStringSize1 = e.Graphics.MeasureString(lString1, Font);
 
         lSelectionStringSize = e.Graphics.MeasureString(lSelection, Font);
 
         g.FillRectangle(mSelectionBrush, lStringSize1.Width + (2f * mSizePercentage), 2f * mSizePercentage, lSelectionStringSize.Width - (1f * mSizePercentage), Height - 4f * mSizePercentage);
-        g.DrawString(lSelection, Font, mSelectedTextBrush, new RectangleF(2f * mSizePercentage, -2f * mSizePercentage, lSelectionStringSize.Width, lSelectionStringSize.Height + 8f * mSizePercentage), mFormat);
+        g.DrawString(lSelection, Font, mSelectedTextBrush, new RectangleF(2f * mSizePercentage + lStringSize1.Width, -2f * mSizePercentage, lSelectionStringSize.Width, lSelectionStringSize.Height + 8f * mSizePercentage), mFormat);
 
         lStringPosition = e.Graphics.MeasureString(lString1, Font);
         lSelectionString = lSelection;
@@ -631,10 +631,10 @@ namespace _lanbeTo
 
       if (mSelectionStartIndex > 0)
       {
-        g.DrawString(mText, Font, lBrushToUse, new RectangleF(2f * mSizePercentage, -2f * mSizePercentage, lStringPosition.Width, lStringPosition.Height + 8f * mSizePercentage), mFormat);
+        g.DrawString(mText.Substring(0, mSelectionStartIndex), Font, lBrushToUse, new RectangleF(2f * mSizePercentage, -2f * mSizePercentage, lStringPosition.Width, lStringPosition.Height + 8f * mSizePercentage), mFormat);
       }
 
-      g.DrawString(lRestString, Font, lBrushToUse, new RectangleF(2f * mSizePercentage + lSelectionStringSize.Width + lSelectionStringSize.Width, -2f * mSizePercentage, lCompleteStringSize.Width, lCompleteStringSize.Height + 8f * mSizePercentage), mFormat);
+      g.DrawString(lRestString, Font, lBrushToUse, new RectangleF(2f * mSizePercentage + lStringPosition.Width + lSelectionStringSize.Width, -2f * mSizePercentage, e.Graphics.MeasureString(lRestString, Font).Width, lCompleteStringSize.Height + 8f * mSizePercentage), mFormat);
 
       // The caret needs all three flags: entered, in the visible blink phase, and focused. Its x
       // position is the measured width of the text before it.
@@ -685,7 +685,7 @@ namespace _lanbeTo
     public delegate void InValidValueEntered(SmoothTextBox pSmoothTextBox, Double pNewValue);
 
     /// <summary>
-    /// Carries the raw out-of-range number before any rounding.
+    /// Carries the raw out-of-range number before any rounding, or NaN for text that is no number.
     /// </summary>
     public event InValidValueEntered InValidValueEnteredEvent;
 

@@ -9,7 +9,7 @@ namespace _lanbeTo
   public partial class UberTextBox : UserControl
   {
     /// <summary>
-    /// Completed lines, up to 500. Only the '\r' branch of AppendText trims this list.
+    /// Completed lines, up to 500. AppendText trims this list for both '\r' and wrapped lines.
     /// _stringBuilder holds the unfinished last line.
     /// </summary>
     private List<String> mLines = new List<String>();
@@ -27,10 +27,11 @@ namespace _lanbeTo
       mLastInvalidate = (DateTime.Now);
 
       // The designer also attaches UberTextBox_KeyDown before this handler, so both run on Ctrl+C.
-      // This one runs last, leaving Data on the clipboard.
+      // This one runs last, leaving Data on the clipboard once a line is completed. Clipboard.SetText
+      // refuses empty text.
       KeyDown += delegate(object sender, KeyEventArgs args)
       {
-        if ((args.Control == true) && (args.KeyCode == Keys.C))
+        if ((args.Control == true) && (args.KeyCode == Keys.C) && (Data.Length > 0))
         {
           Clipboard.SetText(Data);
         }
@@ -97,6 +98,11 @@ namespace _lanbeTo
           _stringBuilder.Remove(0, 79);
 
           mLines.Add(lResult);
+
+          if (mLines.Count > 500)
+          {
+            mLines.RemoveAt(0);
+          }
         }
       }
 
@@ -209,9 +215,8 @@ namespace _lanbeTo
       {
         String[] lLinesToDraw;
 
-        // Up to lVisibleRows + 1 lines are drawn whole before the list is cut to its last
-        // lVisibleRows.
-        if (mLines.Count <= (lVisibleRows + 1))
+        // At most the last lVisibleRows lines are drawn.
+        if (mLines.Count <= lVisibleRows)
         {
           lLinesToDraw = mLines.ToArray();
         }
@@ -260,6 +265,7 @@ namespace _lanbeTo
       }
 
       lBrush.Dispose();
+      lStringFormat.Dispose();
     }
 
     private void DrawCaretTimerTick(object sender, EventArgs e)
@@ -293,6 +299,7 @@ namespace _lanbeTo
       if (mDrawCaretTimer != null)
       {
         mDrawCaretTimer.Stop();
+        mDrawCaretTimer.Dispose();
       }
 
       Invalidate();
@@ -300,7 +307,7 @@ namespace _lanbeTo
 
     private void UberTextBox_KeyDown(object sender, KeyEventArgs e)
     {
-      if (((ModifierKeys & Keys.Control) == Keys.Control) && (e.KeyCode == Keys.C))
+      if (((ModifierKeys & Keys.Control) == Keys.Control) && (e.KeyCode == Keys.C) && (GetText().Length > 0))
       {
         Clipboard.SetText(GetText());
       }

@@ -56,11 +56,6 @@ namespace _cynoza
 		{
 			_device = pDevice;
 			
-			_device.Connection.DeviceDisconnectedEvent += 
-				new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
-			_device.Connection.CharacterReceivedEvent += 
-				new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
-						
 			mFile = pFile;
 			mTextIndex = 0;
 			
@@ -75,6 +70,13 @@ namespace _cynoza
 			CreateLines(pFile);
 			
 			if (mLines.Count > 0) {
+				// Attached only when there is something to send, since only a finished, timed
+				// out or disconnected send detaches them.
+				_device.Connection.DeviceDisconnectedEvent += 
+					new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
+				_device.Connection.CharacterReceivedEvent += 
+					new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
+				
 				// Checked every 200 ms. mLastEchoReceived is reset just before, so the 5 second
 				// limit counts from the start of sending.
 				mTimeoutTimer = new System.Threading.Timer(TimeoutTextFile, null, 200, 200);

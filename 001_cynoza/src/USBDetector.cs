@@ -62,7 +62,7 @@ namespace _cynoza
 		
 		public void StopEventListening()
 		{			
-			mCreateEventWatcher.EventArrived -= new EventArrivedEventHandler(this.OnEventWatcherDeviceDeleted);
+			mCreateEventWatcher.EventArrived -= new EventArrivedEventHandler(this.OnEventWatcherDeviceCreated);
 			mCreateEventWatcher.Stop();	
 
 			mDeleteEventWatcher.EventArrived -= new EventArrivedEventHandler(this.OnEventWatcherDeviceDeleted);

@@ -336,9 +336,8 @@ namespace _landeVel
         public override bool Write(byte[] fBytes, int length)
         {
             uint bytesWritten = 0;
-            // The whole array is sent regardless of length; length is only used to check the count
-            // written.
-            Status = Ftdi.Write(fBytes, fBytes.Length, ref bytesWritten);
+            // Only the first length bytes of the array are sent.
+            Status = Ftdi.Write(fBytes, length, ref bytesWritten);
             if (Status != FTDI.FT_STATUS.FT_OK)
             {
                 // On a failed write the port is reset and power-cycled, and listeners are told the
@@ -370,8 +369,9 @@ namespace _landeVel
                 mDataReceivedEvent.WaitOne(100, false);
 
                 //Leave the function if ReadFromDevice is set to false. This is required to stop
-                //the function from trying to read from target while it is disconnected.
-                if (!ReadFromDevice)
+                //the function from trying to read from target while it is disconnected. A worker
+                //replaced by a reconnect leaves too.
+                if (!ReadFromDevice || mDataReceivedHandler != pSender)
                     break;
 
                 if (SimulateDeviceInterference)
@@ -410,15 +410,15 @@ namespace _landeVel
                 // Read the array of bytes from the device.
                 Status = Ftdi.Read(indataBuffer, numBytesAvail, ref bytesRead);
 				string result = "";
-				// Each byte maps to the char of the same code, the reverse of Write.
-				foreach (byte b in indataBuffer)
+				// Each byte read maps to the char of the same code, the reverse of Write.
+				for (int i = 0; i < bytesRead; i++)
 				{
-					result += ((char)b).ToString();
+					result += ((char)indataBuffer[i]).ToString();
 				}
                 InvokeCharacterReceivedEvent(result);
             }
 
-            if (mDataReceivedHandler != null)
+            if (mDataReceivedHandler == pSender)
             {
                 mDataReceivedHandler.Dispose();
                 mDataReceivedHandler = null;
@@ -503,9 +503,7 @@ namespace _landeVel
                     InvokeDeviceErrorEvent(device, "Failed to write EEPROM: " + Status);
                     Ftdi.Close();
                 }
-                // Returns true even when programming failed; failure is only reported through the
-                // error event.
-                return true;
+                return Status == FTDI.FT_STATUS.FT_OK;
 
             }
         }
@@ -515,11 +513,13 @@ namespace _landeVel
         public override void CyclePort(Device pDevice)
         {
             // Disconnects and forgets the device before power-cycling so it is rediscovered as new
-            // when it reappears.
+            // when it reappears; the cycle needs a handle, so the device is opened again for it.
             Disconnect(pDevice, true);
             RemoveDevice(pDevice);
             var ftdiDevice = ((FtdiDevice)pDevice);
+            Ftdi.OpenByLocation((uint)ftdiDevice.LocationId);
             Ftdi.CyclePort();
+            Ftdi.Close();
         }
 
         #endregion Public functions
@@ -539,15 +539,14 @@ namespace _landeVel
         }
 
         /// <summary>
-        /// Stops at the first null entry, treating the device as absent; any entry of unknown type
-        /// makes every device count as present.
+        /// Skips null entries; any entry of unknown type makes every device count as present.
         /// </summary>
         private static bool DeviceAvailable(string pSerialNumber, IEnumerable<FTDI.FT_DEVICE_INFO_NODE> pDevices)
         {
             foreach (FTDI.FT_DEVICE_INFO_NODE nodePtr in pDevices)
             {
                 if (nodePtr == null)
-                    return false;
+                    continue;
                 if (nodePtr.SerialNumber == pSerialNumber || nodePtr.Type == FTDI.FT_DEVICE.FT_DEVICE_UNKNOWN)
                     return true;
             }

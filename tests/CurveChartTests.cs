@@ -142,6 +142,11 @@ namespace Tune.Tests
             mCurveChart.InsertCurvePointEvent += (pX, pDegrees) => lInserts.Add(new PointF((float)pX, (float)pDegrees));
             ClickMenu("InsertItem", Pixel(60.1, -5));
             ClickMenu("InsertItem", Pixel(130.1, -5));
+            // Opened on a point, the menu offers no insert.
+            Mouse("MouseDown", Pixel(50, 10));
+            Chart.ContextMenuStrip.Show(Chart, Pixel(50, 10));
+            Assert.False(Chart.ContextMenuStrip.Items["InsertItem"].Enabled);
+            Chart.ContextMenuStrip.Close();
 
             Assert.Equal(new[] { 3000f, 60f, 130f }, lInserts.Select(p => p.X));
             Assert.Equal(20, lInserts[0].Y, 0);

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using _galreLin;
 using _lanbeTo;
@@ -219,6 +220,30 @@ namespace Tune.Tests
             // A timing shown while disconnected (an import) can be edited but not stored.
             Display(Timing(6));
             lAssertState(false, false, true);
+        }
+
+        [Fact]
+        public void AnUnplugWhileATimingIsDrawnStopsTheDrawingAndTheNextTimingIsDrawnWhole()
+        {
+            mPanel.Connect();
+            mPanel.DisplayIgnitionTiming(Timing(6));
+            // The drawing's timer runs on while the UI thread is busy, then the unit is unplugged.
+            Thread.Sleep(400);
+            mPanel.Disconnect();
+            Thread.Sleep(400);
+            Application.DoEvents();
+            // A cleared chart keeps a single point at 0.
+            Assert.Equal(new[] { 0.0 }, AdvanceChart().Series[0].Points.Select(p => p.XValue));
+            Assert.Empty(Editors(0));
+
+            mPanel.Connect();
+            Display(Timing(6));
+            Assert.Equal(new double[] { 500, 1000, 1500, 2000, 2500, 8000 }, AdvanceChart().Series[0].Points.Select(p => p.XValue));
+            // Once drawn, the timing is left to the user.
+            Type(Boxes(0, 2)[1], "15");
+            Thread.Sleep(400);
+            Application.DoEvents();
+            Assert.Equal("Updated Advance point  3", Status());
         }
 
         [Fact]

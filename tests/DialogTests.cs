@@ -90,6 +90,20 @@ namespace Tune.Tests
                     Assert.Equal(lHome, lDialog.Controls.Find("lblImportDirectory", true).Single().Text);
                     Assert.Equal(new DirectoryInfo(lHome).GetFiles().Where(f => new[] { ".xml", ".123", ".torvolio" }.Contains(f.Extension.ToLower())).Select(f => f.Name).OrderBy(n => n),
                         ((ListView)lDialog.Controls.Find("_filesListView", true).Single()).Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n));
+
+                    // Choose Folder answered with OK before a folder is picked keeps the folder.
+                    Timer lTimer = new Timer { Interval = 100 };
+                    lTimer.Tick += (pSender, pE) =>
+                    {
+                        Form lBrowser = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != lDialog && f.Controls.OfType<Button>().Any(b => b.Text == "OK"));
+                        if (lBrowser == null)
+                            return;
+                        lTimer.Dispose();
+                        lBrowser.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                    };
+                    lTimer.Start();
+                    ((Button)lDialog.Controls.Find("mChooseFolderButton", true).Single()).PerformClick();
+                    Assert.Equal(lHome, lDialog.Controls.Find("lblImportDirectory", true).Single().Text);
                 }
             }
             finally

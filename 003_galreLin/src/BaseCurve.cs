@@ -162,8 +162,9 @@ namespace _galreLin
             set
             {
                 mEngineRunning = value;
-                // This repaints the control so the live-value marker appears or disappears.
-                this.Invalidate();
+                // This repaints the control and its chart so the live-value marker appears or
+                // disappears.
+                this.Invalidate(true);
             }
         }
 
@@ -987,8 +988,8 @@ namespace _galreLin
                 PointF pointTop = new PointF(xPixel, (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Maximum));
 
                 pGraphics.DrawLine(pen, pointBottom, pointTop);
-                pen.Dispose();
             }
+            pen.Dispose();
         }
 
         protected void PaintAxisLines(object sender, ChartPaintEventArgs e)
@@ -1179,10 +1180,9 @@ namespace _galreLin
 
         private void mContextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // This runs each time the menu opens, after OnMouseDown. It replaces whatever
-            // OnMouseDown or EnableInsert set, so at open time insert depends only on there being
-            // fewer than 10 points.
-            mInsertMenuItem.Enabled = mCurve.Points.Count < 10; //10 points
+            // This runs each time the menu opens, after OnMouseDown. It keeps what OnMouseDown or
+            // EnableInsert set and also switches insert off from 10 points.
+            mInsertMenuItem.Enabled &= mCurve.Points.Count < 10; //10 points
         }
 
         protected void InvokeCurvePointDragUpdateEvent(CurvePoint pPoint)

@@ -250,7 +250,7 @@ namespace _galreLin
 		{
 			if (e.Name == _selectedFile)
 			{
-				ShowDetails(_selectedFile);
+				ShowDetails(e.FullPath);
 			}
 		}
 
@@ -259,7 +259,7 @@ namespace _galreLin
 			if (_filesListView.SelectedItems.Count > 0)
 			{
 				_importButton.Enabled = true;
-				_selectedFile = FileName;
+				_selectedFile = _filesListView.SelectedItems[0].Text;
 				ShowDetails(FileName);
 				return;
 			}
@@ -284,7 +284,7 @@ namespace _galreLin
 		{
 			var dialog = new FolderBrowserDialog();
 			dialog.SelectedPath = Settings.Default.importDirectory;
-			if (dialog.ShowDialog() == DialogResult.OK)
+			if (dialog.ShowDialog() == DialogResult.OK && Directory.Exists(dialog.SelectedPath))
 			{
 				Settings.Default.importDirectory = dialog.SelectedPath;
 				Settings.Default.Save();
@@ -297,6 +297,7 @@ namespace _galreLin
 
 				ListFiles(Settings.Default.importDirectory);
 			}
+			dialog.Dispose();
 		}
 		#endregion
 

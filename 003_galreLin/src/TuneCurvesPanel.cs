@@ -333,7 +333,8 @@ namespace _galreLin {
 
         /// <summary>
         /// Drops the loaded timing and clears all four displays, so DetermineState lands in the
-        /// all-disabled branch. A store the unplug cut off is reported as failed.
+        /// all-disabled branch. A store the unplug cut off is reported as failed, and a timing still
+        /// being drawn stops being drawn.
         /// </summary>
         public void Disconnect() {
             if (this.InvokeRequired) {
@@ -342,6 +343,10 @@ namespace _galreLin {
                 base.Disconnect();
                 if (this._storingCurve) {
                     this.FinishedStoringIgnitionTiming(false);
+                }
+                if (this._displayingCurve) {
+                    this._curveAnimationTimer.Stop();
+                    this._displayingCurve = false;
                 }
                 this._deviceConnected = false;
                 this.mAdvanceCurve.ClearCurve();
@@ -417,7 +422,7 @@ namespace _galreLin {
 
         private void SettingsVacuumFocusSpecialValueChangedEvent(SmoothTextBox pTextBox) {
             this._focusCurve = null;
-            this.mAdvanceCurve.SelectCurvePoint(null);
+            this.mVacuumCurve.SelectCurvePoint(null);
             this._focusSettings = this.mSettingsVacuum;
         }
 
@@ -482,17 +487,22 @@ namespace _galreLin {
             // start at their first point.
             this._curveAnimationTimer = new System.Timers.Timer();
             this._curveAnimationTimer.Interval = 150;
+            this._curveAnimationTimer.SynchronizingObject = this;
             this._curveAnimationTimer.Elapsed += new ElapsedEventHandler(OnCurveAnimationTimerElapsed);
             this._curveAnimationTimer.Start();
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, because System.Timers.Timer is used without a
-        /// SynchronizingObject. Each 150 ms tick adds the point at mAnimateIndex to each curve that
-        /// still has one. With 10 advance and 6 vacuum points, ticks 1 to 10 add points and tick 11
-        /// finds both exhausted and finishes, about 1.65 s in all.
+        /// Runs on the UI thread, the timer's SynchronizingObject being this panel; a tick posted
+        /// before the drawing finished or was stopped does nothing. Each 150 ms tick adds the point
+        /// at mAnimateIndex to each curve that still has one. With 10 advance and 6 vacuum points,
+        /// ticks 1 to 10 add points and tick 11 finds both exhausted and finishes, about 1.65 s in
+        /// all.
         /// </summary>
         private void OnCurveAnimationTimerElapsed(object sender, ElapsedEventArgs e) {
+            if (!this._displayingCurve) {
+                return;
+            }
             bool lFinished = true;
 
             if (this.mAnimateIndex < this.IgnitionTiming.AdvanceCurve.Points.Count) {
@@ -506,7 +516,7 @@ namespace _galreLin {
                 lFinished = false;
             }
             // The index only advances while at least one curve still received a point; finishing
-            // is left to FinishedDisplayCurve on the UI thread.
+            // is left to FinishedDisplayCurve.
             if (lFinished) {
                 this.FinishedDisplayCurve();
             } else {
@@ -515,7 +525,7 @@ namespace _galreLin {
         }
 
         /// <summary>
-        /// Reposts to the UI thread, since the animation timer calls it from a pool thread.
+        /// Reposts itself to the UI thread when called from another thread.
         /// </summary>
         private void FinishedDisplayCurve() {
             if (this.InvokeRequired) {
@@ -559,6 +569,8 @@ namespace _galreLin {
             Image image1 = this.mAdvanceCurve.SaveToImage();
             Image image2 = this.mVacuumCurve.SaveToImage();
             ExportIgnitionTimingPDF lExport = new ExportIgnitionTimingPDF(this.IgnitionTiming, this.Description, image1, image2, _galreLin.Properties.Resources.lpglogo);
+            image1.Dispose();
+            image2.Dispose();
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Timers;
@@ -439,12 +440,11 @@ namespace _galreLin
                     double advanceDegrees = (advancePoint.Degrees < 0) ? -advancePoint.Degrees : advancePoint.Degrees;
 
                     // Two integer digits and one decimal, e.g. 12.5 gives "12.5" and 5 gives
-                    // "05.0", using the decimal separator of the current culture. Zero is always
-                    // written as "00,0".
-                    advance = String.Format("{00:00.0}", advanceDegrees);
+                    // "05.0", always with a decimal point. Zero is always written as "00.0".
+                    advance = String.Format(CultureInfo.InvariantCulture, "{00:00.0}", advanceDegrees);
                     if (advanceDegrees == 0)
                     {
-                        advance = "00,0";
+                        advance = "00.0";
                     }
 
 
@@ -1117,7 +1117,7 @@ namespace _galreLin
                 {
                     ratio = mDockPanel.Height / 600.0f;
                 }
-                if (((float)mDockPanel.Width) / ((float)mDockPanel.Height) < aspect)
+                if (((float)mDockPanel.Width) / ((float)mDockPanel.Height) <= aspect)
                 {
                     ratio = mDockPanel.Width / 800.0f;
                 }

@@ -6,6 +6,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -149,7 +150,7 @@ namespace _galreLin
             {
                 try
                 {
-                    string filename = (ex.InnerException as ConfigurationException).Filename;
+                    string filename = (ex.InnerException as ConfigurationException ?? ex as ConfigurationException).Filename;
                     MessageBox.Show(
                         "123\\Tune has detected that your user settings file has become corrupted. This may be due to a crash or improper exiting of the program. 123\\Tune must reset your user settings in order to continue.\n\nClick OK to reset your user settings and continue.",
                         "User settings corrupted", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -492,11 +493,11 @@ namespace _galreLin
                     }
 
                     double value = point.Degrees < 0 ? -point.Degrees : point.Degrees;
-                    degrees = string.Format("{00:00.0}", value);
+                    degrees = string.Format(CultureInfo.InvariantCulture, "{00:00.0}", value);
 
                     if (value == 0)
                     {
-                        degrees = "00,0";
+                        degrees = "00.0";
                     }
 
                     text.AppendLine("<" + id + ";" + rpm + ";" + degrees + ">");
@@ -585,9 +586,8 @@ namespace _galreLin
         private delegate void DeviceInvoker(Device pDevice);
 
         /// <summary>
-        /// Only devices whose description matches one of the listed names are connected. A
-        /// "123\TUNE2" description raises the static baud rate to 38400. No shown code lowers it
-        /// again for the rest of the process.
+        /// Only devices whose description matches one of the listed names are connected, a
+        /// "123\TUNE2" description at 38400 baud and the others at 19200.
         /// </summary>
         private void OnDeviceDiscovered(Device device)
         {
@@ -601,10 +601,7 @@ namespace _galreLin
 
             if (device.Description == "GALRELIN" || device.Description == "123 TUNE" || device.Description == "123\\TUNE" || device.Description == "123\\TUNE2")
             {
-                if (device.Description == "123\\TUNE2")
-                {
-                    _baudRate = 38400;
-                }
+                _baudRate = device.Description == "123\\TUNE2" ? 38400 : 19200;
 
                 // Connects only when nothing is connected, or to re-adopt a device after an I/O
                 // error.
@@ -1082,15 +1079,16 @@ namespace _galreLin
 
             _activePanel.OnKeyDownEvent(args, args.Shift);
 
-            // Letters and digits the dashboard panel leaves unhandled are sent to the device as
-            // single lowercase characters. KeyValue gives the uppercase key code, hence ToLower.
+            // Letter keys A-Z and digit keys the dashboard panel leaves unhandled are sent to the
+            // device as single lowercase characters. KeyValue gives the uppercase key code, hence
+            // ToLower.
             // These are the same characters the Tuning menu commands send.
             if (_activePanel == _dashboardPanel && !args.Handled)
             {
                 if (_connectedDevice != null)
                 {
                     char c = (char) args.KeyValue;
-                    if (Char.IsLetter(c) || Char.IsDigit(c))
+                    if ((c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9'))
                     {
                         string text = (((char) args.KeyValue).ToString()).ToLower();
                         _deviceConnection.Write(text);
@@ -1215,7 +1213,7 @@ namespace _galreLin
             {
                 scaleFactor = ((float)mDockPanel.Height) / 600.0f;
             }
-            if ((float)mDockPanel.Width / (float)mDockPanel.Height < scaleRatio)
+            if ((float)mDockPanel.Width / (float)mDockPanel.Height <= scaleRatio)
             {
                 scaleFactor = ((float)mDockPanel.Width) / 800.0f;
             }
@@ -1469,12 +1467,12 @@ namespace _galreLin
 
         /// <summary>
         /// Cuts toward zero instead of rounding. With one digit, 12.57 gives 12.5 and -3.46 gives
-        /// -3.4.
+        /// -3.4. The value is cut in decimal as it is shown, so 4.1f (4.0999999) stays 4.1.
         /// </summary>
         private static float Truncate(float value, int digits)
         {
-            double mult = Math.Pow(10.0, digits);
-            double result = Math.Truncate(mult * value) / mult;
+            decimal mult = (decimal)Math.Pow(10.0, digits);
+            decimal result = Math.Truncate(mult * (decimal)value) / mult;
             return (float) result;
         }
 

@@ -48,6 +48,10 @@ namespace Tune.Tests
                 Assert.Single(lInvalid);
                 Assert.Equal(new[] { 25.0 }, lUpdates);
                 Assert.Equal(25, lBox.Value);
+
+                // Shift+Right with the caret at the end selects nothing, so Backspace still deletes.
+                Type(lBox, Keys.ShiftKey | Keys.Shift, Keys.Right, Keys.Back, Keys.Return);
+                Assert.Equal(new[] { 70.0, 2.0 }, lInvalid);
             }
         }
 

@@ -297,9 +297,9 @@ namespace _lanbeTo
         }
         else if (e.KeyCode == Keys.Right)
         {
-          // While mShiftPressed is still set, Right selects the one character after the caret
-          // instead of moving it.
-          if (mShiftPressed)
+          // While mShiftPressed is still set, Right selects the one character after the caret, if
+          // there is one, instead of moving it.
+          if (mShiftPressed && mCaretIndex < mText.Length)
           {
             mSelectionStartIndex = mCaretIndex;
             mSelectionEndIndex = mSelectionStartIndex + 1;

@@ -47,9 +47,16 @@ namespace _pelmeRio
             OnBeginEvent();
         }
 
+        /// <summary>
+        /// Only the first call after Start stops the timer and raises endEvent; a later tick that was
+        /// already queued or running then does nothing here.
+        /// </summary>
         public void Stop()
         {
-            mAnimationTimer.Dispose();
+            Timer lTimer = Interlocked.Exchange(ref mAnimationTimer, null);
+            if (lTimer == null)
+                return;
+            lTimer.Dispose();
 
             OnEndEvent();
         }

@@ -66,6 +66,23 @@ namespace Tune.Tests
                 lBox.ValueUpdateEvent += (pBox, pValue) => lUpdates.Add(pValue);
                 lBox.Value = 5;
 
+                // A click selects all; a commit or a set value that shortens the text drops the
+                // selection, so the paint stays within the text.
+                Raise(lBox, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Type(lBox, Keys.D0, Keys.D5);
+                Raise(lBox, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Type(lBox, Keys.Return);
+                using (Bitmap lSurface = new Bitmap(100, 30))
+                using (Graphics lGraphics = Graphics.FromImage(lSurface))
+                {
+                    Raise(lBox, "OnPaint", new PaintEventArgs(lGraphics, new Rectangle(0, 0, 100, 30)));
+                    lBox.Value = 25;
+                    Raise(lBox, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                    lBox.Value = 5;
+                    Raise(lBox, "OnPaint", new PaintEventArgs(lGraphics, new Rectangle(0, 0, 100, 30)));
+                }
+                Assert.Empty(lUpdates);
+
                 // The default "#" format shows zero as empty text.
                 Type(lBox, Keys.End, Keys.Back, Keys.D0, Keys.Return);
                 Assert.Equal(new[] { 0.0 }, lUpdates);
@@ -182,10 +199,16 @@ namespace Tune.Tests
                 lTabs.Invalidated += (pSender, pE) => lInvalidated++;
 
                 // 250 of 300 pixels lies in the second of two tabs.
-                typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(lTabs, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 10, 0) });
+                Raise(lTabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 250, 10, 0));
                 Assert.Equal(new[] { 1 }, lSelected);
                 Assert.True(lInvalidated > 0);
+
+                // The image keeps its aspect, so a wider control leaves a strip right of it that
+                // is no tab.
+                lTabs.Resize(new Size(310, 30));
+                Raise(lTabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 305, 10, 0));
+                Assert.Equal(new[] { 1 }, lSelected);
+                Assert.Equal(1, lTabs.SelectedTabIndex);
             }
         }
 

@@ -114,9 +114,10 @@ namespace _lanbeTo
 
             int lWidth = (int)(mFileLightSon.Size.Width * SizePercentage);
             int lHeight = (int)(mFileLightSon.Size.Height * SizePercentage);
-            // The light sits left of the location by its width plus half the gap, centred
-            // vertically. Example: width 40 and gap 10 give (-45, -h/2). The curve starts half the
-            // gap to the right.
+            // The light offset is left of an anchor by the light's width plus half the gap, centred
+            // vertically. Example: width 40 and gap 10 give (-45, -h/2). The curve offset is half
+            // the gap to the right. Paint does not apply them: it draws at LocationS and
+            // LocationCurve as they are given.
             mLightSLocationOffset = new Point(-(lWidth + mGap / 2), -(lHeight / 2));
 
             mCurveLocationOffset = new Point(mGap / 2, -(lHeight / 2));

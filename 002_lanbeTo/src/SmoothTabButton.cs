@@ -41,8 +41,9 @@ namespace _lanbeTo
       // selects tab 2.
       int tabID = (int)( pE.X/mTabWidth );
 
-      // The event fires only on a change; clicking the current tab does nothing.
-      if( tabID != SelectedTabIndex )
+      // The event fires only on a change; clicking the current tab, or right of the strip's image
+      // where the control is wider than it, does nothing.
+      if( tabID != SelectedTabIndex && tabID < mTabImages.Count )
       {
         SelectedTabIndex = tabID;
         Invalidate();

@@ -107,6 +107,7 @@ namespace _lanbeTo
         mLastValue = value;
         mValue = value;
         mText = mValue.ToString(DisplayFormat);
+        mSelectionStartIndex = -1;
         Refresh();
       }
     }
@@ -191,9 +192,11 @@ namespace _lanbeTo
         mValue = mText.Length > 0 ? float.Parse(mText) : 0;
 
         mCaretIndex = mText.Length;
+        mSelectionStartIndex = -1;
 
-        // The change test and the event both use the rounded value.
-        if (mLastValue != mValue)
+        // The change test and the event both use the rounded value, at the float precision it is
+        // parsed with.
+        if ((float)mLastValue != (float)mValue)
         {
           mLastValue = mValue;
           OnValueUpdateEvent(mValue);

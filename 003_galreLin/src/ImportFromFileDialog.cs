@@ -73,8 +73,8 @@ namespace _galreLin
 			lblImportDirectory.Text = _path;
 
 
-			// Watcher events arrive on thread-pool threads. ListFiles and OnFileRenamed marshal
-			// themselves to the UI thread.
+			// Watcher events arrive on thread-pool threads. ListFiles and the file handlers that
+			// show details marshal themselves to the UI thread.
 			_watcher = new FileSystemWatcher(_path);
 			_watcher.Changed += OnFileChanged;
 			_watcher.Created += OnFileCreated;
@@ -234,6 +234,11 @@ namespace _galreLin
 
 		private void OnFileDeleted(object sender, FileSystemEventArgs e)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new FileSystemEventHandler(OnFileDeleted), sender, e);
+				return;
+			}
 			if (e.Name == _selectedFile)
 			{
 				ShowDetails(null);
@@ -248,6 +253,11 @@ namespace _galreLin
 
 		private void OnFileChanged(object sender, FileSystemEventArgs e)
 		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new FileSystemEventHandler(OnFileChanged), sender, e);
+				return;
+			}
 			if (e.Name == _selectedFile)
 			{
 				ShowDetails(e.FullPath);

@@ -590,6 +590,8 @@ namespace _galreLin
                 }
                 _dashboardPanel.Disconnect();
                 _curvesPanel.Disconnect();
+                // The panel drops its timing, so there is nothing left to export.
+                _exportToFileMenuItem.Enabled = false;
             
                 EnableSettings(false);
                 EnableTuning(false);

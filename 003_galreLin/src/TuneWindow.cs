@@ -638,9 +638,22 @@ namespace _galreLin
                     _failureReadingSettings = false;
                     _readingSettings = false;
                     _settingsRead = false;
+                    // A read or store the unplug cut off ends here, and live data is parsed again.
+                    if (_curvesPanel.RetrievingCurve)
+                    {
+                        _curveReaderWriter.CancelReading();
+                        OnIgnitionTimingReadingFailedEvent();
+                    }
+                    if (_storingCurves)
+                    {
+                        _deviceConnection.DataReceivedEvent += OnDataReceived;
+                        _storingCurves = false;
+                    }
                     
                     _dashboardPanel.Disconnect();
                     _curvesPanel.Disconnect();
+                    // The panel drops its timing, so there is nothing left to export.
+                    _exportToFileMenuItem.Enabled = false;
 
                     EnableSettings(false);
                     EnableTuning(false);

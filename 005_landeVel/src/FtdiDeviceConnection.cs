@@ -250,8 +250,8 @@ namespace _landeVel
                         if (Status != FTDI.FT_STATUS.FT_OK)
                             InvokeDeviceErrorEvent(pDevice, "Failed to set event notification: " + Status);
 
-                        // Only one reader worker runs; an existing one is reused across
-                        // reconnects.
+                        // Only one reader worker runs: Disconnect drops it, so a reconnect starts a
+                        // new one, and a worker that was replaced leaves.
                         if (mDataReceivedHandler == null)
                         {
                             mDataReceivedHandler = new BackgroundWorker();
@@ -531,7 +531,7 @@ namespace _landeVel
             foreach (FTDevice nodePtr in pDevices)
             {
                 if (nodePtr == null)
-                    return false;
+                    continue;
                 if (nodePtr.USB_String_Descriptors.SerialNumber == pSerialNumber)
                     return true;
             }

@@ -39,6 +39,9 @@ namespace _pelmeRio.LPG
             this.mConnectedDevice = pConnectedDevice;
             this.mReceivedSettingsCommand = false;
 
+            // Dropped first, so a read started while an update or another read is pending does not
+            // add the handler twice.
+            this.mConnection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(OnCharacterReceived);
             this.mConnection.CharacterReceivedEvent += new _123Connection.DeviceConnection.CharacterReceived(OnCharacterReceived);
             this.mReceivedSettings = "";
             // One-shot style timeout: the handler unsubscribes and stops the timer on first

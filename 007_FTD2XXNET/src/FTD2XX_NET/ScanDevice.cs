@@ -7,8 +7,9 @@ using FTD2XX_NET;
 namespace FTD2XX_NET
 {
     /// <summary>
-    /// Enumerates FTDI devices through one shared FTDI handle, so every method opens, uses and
-    /// closes that handle in turn and none may run concurrently.
+    /// Enumerates FTDI devices through one shared FTDI handle, so the methods use that handle in
+    /// turn and none may run concurrently. ReadFtDevice leaves it open for ProgramDevice, which
+    /// closes it.
     /// </summary>
     public class ScanDevice
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tune.Tests
 {
     /// <summary>
-    /// The rules of the 002_lanbeTo controls that the dashboard and the curve editors rest on.
+    /// The rules of the _lanbeTo controls that the dashboard and the curve editors rest on.
     /// </summary>
     public class LanbeToTests
     {

@@ -74,10 +74,10 @@ namespace _cynoza
 		{
             // Copying the delegate first keeps a handler removed on another thread from leaving a
             // null call, since timer ticks run on pool threads.
-            DriverInstalled e = DriverInstalledEvent;
-            if (e != null)
+            DriverInstalled lHandler = DriverInstalledEvent;
+            if (lHandler != null)
             {
-                e();
+                lHandler();
             }
 		}
 	}

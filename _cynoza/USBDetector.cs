@@ -119,8 +119,8 @@ namespace _cynoza
 				{
 					if (device.GetPropertyValue("Service") != null && device.GetPropertyValue("Service").ToString()=="FTSER2K") 
 					{						
-						string mDependent = device.GetPropertyValue("DeviceID").ToString();
-						string serial = GetSerialFromDeviceID(mDependent);
+						string lDeviceId = device.GetPropertyValue("DeviceID").ToString();
+						string serial = GetSerialFromDeviceID(lDeviceId);
 						string com = GetCOMPortFromName(device.GetPropertyValue("Name").ToString());
 						
 						InvokeDebugMessageEvent("\nUSBDetector: new device with serial " +serial +" and COM port " + com);
@@ -224,8 +224,8 @@ namespace _cynoza
 					if (device.GetPropertyValue("Service") != null && device.GetPropertyValue("Service").ToString()=="FTSER2K") 
 					{
 						string com = GetCOMPortFromName(device.GetPropertyValue("Name").ToString());
-						string mDependent = device.GetPropertyValue("DeviceID").ToString(); 
-						string serial = GetSerialFromDeviceID(mDependent);
+						string lDeviceId = device.GetPropertyValue("DeviceID").ToString(); 
+						string serial = GetSerialFromDeviceID(lDeviceId);
 						
 						InvokeDebugMessageEvent("USBDetector: device ADDED with serial " + serial + " and COM port " + com);
 

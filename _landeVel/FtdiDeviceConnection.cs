@@ -333,11 +333,11 @@ namespace _landeVel
             return Write(bytesToSend, bytesToSend.Length);
         }
 
-        public override bool Write(byte[] fBytes, int length)
+        public override bool Write(byte[] pBytes, int pLength)
         {
             uint bytesWritten = 0;
-            // Only the first length bytes of the array are sent.
-            Status = Ftdi.Write(fBytes, length, ref bytesWritten);
+            // Only the first pLength bytes of the array are sent.
+            Status = Ftdi.Write(pBytes, pLength, ref bytesWritten);
             if (Status != FTDI.FT_STATUS.FT_OK)
             {
                 // On a failed write the port is reset and power-cycled, and listeners are told the
@@ -349,7 +349,7 @@ namespace _landeVel
                 Ftdi.CyclePort();
                 return false;
             }
-            if (bytesWritten < length)
+            if (bytesWritten < pLength)
                 return false;
              return true;
         }

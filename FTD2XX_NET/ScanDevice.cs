@@ -131,8 +131,7 @@ namespace FTD2XX_NET
             {
                 if (devices[i] != null)
                 {
-                    FTDI.FT_DEVICE DeviceType = devices[i].Type;
-                    switch (DeviceType)
+                    switch (devices[i].Type)
                     {
                         case FTDI.FT_DEVICE.FT_DEVICE_232R:
                             {
@@ -303,8 +302,7 @@ namespace FTD2XX_NET
                     continue;
                 }
 
-                FTDI.FT_DEVICE DeviceType = devlist[i].Type;
-                switch (DeviceType)
+                switch (devlist[i].Type)
                 {
                     case FTDI.FT_DEVICE.FT_DEVICE_2232:
                     case FTDI.FT_DEVICE.FT_DEVICE_2232H:

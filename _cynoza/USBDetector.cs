@@ -125,8 +125,7 @@ namespace _cynoza
 						
 						InvokeDebugMessageEvent("\nUSBDetector: new device with serial " +serial +" and COM port " + com);
 
-						USBDevice dev = new USBDevice(com, serial);
-						mUSBDevices.Add(dev);
+						mUSBDevices.Add(new USBDevice(com, serial));
 						
 						foreach (PropertyData prop in device.Properties) 
 						{
@@ -181,8 +180,7 @@ namespace _cynoza
 				byte[] bytes = GetHexStringBytes(pSerial);
 				if (bytes.Length > 0)
 				{
-					string result = ReverseSerialNumber(Encoding.UTF8.GetString(bytes).Trim());
-					return result;
+					return ReverseSerialNumber(Encoding.UTF8.GetString(bytes).Trim());
 				}
 			}
 			else
@@ -229,8 +227,7 @@ namespace _cynoza
 						
 						InvokeDebugMessageEvent("USBDetector: device ADDED with serial " + serial + " and COM port " + com);
 
-						USBDevice dev = new USBDevice(com, serial);
-						mUSBDevices.Add(dev);
+						mUSBDevices.Add(new USBDevice(com, serial));
 					}
 				}
 			}

@@ -496,8 +496,7 @@ namespace _landeVel
                 // under a different serial afterwards.
                 eeprom.USB_String_Descriptors.SerialNumber = eeprom.generateSerialNumber();
 
-                var ret = FtdiScanner.ProgramDevice(eeprom, (uint)ftdiDevice.LocationId);
-                Status = (FTDI.FT_STATUS)ret;
+                Status = (FTDI.FT_STATUS)FtdiScanner.ProgramDevice(eeprom, (uint)ftdiDevice.LocationId);
                 if (Status != FTDI.FT_STATUS.FT_OK)
                 {
                     InvokeDeviceErrorEvent(device, "Failed to write EEPROM: " + Status);

@@ -157,7 +157,7 @@ namespace _cynoza
 		private string GetSerialFromDeviceID(string pDeviceID)
 		{
 			// Takes the part after the first backslash, then its last '+' piece. For example,
-			// "FTDIBUS\VID_0403+PID_6001+A1B2C3\0000" gives "A1B2C3\0000", because only the second
+			// "FTDIBUS\VID_0403+PID_6001+A1B2C3\0000" gives "A1B2C3", because only the second
 			// segment is split.
 			string[] split1 = pDeviceID.Split('\\');
 			string[] split2 = split1[1].Split('+');

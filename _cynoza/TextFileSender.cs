@@ -73,9 +73,9 @@ namespace _cynoza
 				// Attached only when there is something to send, since only a finished, timed
 				// out or disconnected send detaches them.
 				mDevice.Connection.DeviceDisconnectedEvent += 
-					new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
+					new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
 				mDevice.Connection.CharacterReceivedEvent += 
-					new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
+					new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				// Checked every 200 ms. mLastEchoReceived is reset just before, so the 5 second
 				// limit counts from the start of sending.
@@ -227,17 +227,17 @@ namespace _cynoza
 			get { return mTextIndex; }
 		}
 		
-		public void DeviceDisconnectedEvent(Device pDevice)
+		public void OnDeviceDisconnectedEvent(Device pDevice)
 		{
 			if (mSending) {
-				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
-				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
+				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				mTimeoutTimer.Dispose();
 			}
 		}
 		
-		public void CharacterReceivedEvent(string pChar)
+		public void OnCharacterReceivedEvent(string pChar)
 		{
 			if (mSending)
 			{
@@ -306,8 +306,8 @@ namespace _cynoza
 			mSending = false;
 			mTimeoutTimer.Dispose();
 			
-			mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
-			mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
+			mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+			mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 			
 			InvokeFinishedEvent(mFile);
 		}
@@ -338,8 +338,8 @@ namespace _cynoza
 				
 				InvokeTimeoutEvent(mFile);
 				
-				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.DeviceDisconnectedEvent);
-				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.CharacterReceivedEvent);
+				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				mTimeoutTimer.Dispose();
 			}

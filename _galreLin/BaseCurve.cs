@@ -1119,7 +1119,7 @@ namespace _galreLin
             double minY = mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Minimum);
 
             // The label is centred on pCenter with offset padding on each side. With width 40,
-            // offset 3 and centre 100, the span is 77 to torvolio.
+            // offset 3 and centre 100, the span is 77 to 123.
             double x = pCenter.X - (size.Width / 2 + offset);
             double x2 = pCenter.X + (size.Width / 2 + offset);
 
@@ -1133,7 +1133,7 @@ namespace _galreLin
             {
                 // If the label would cross the right axis, it is shifted left by the overflow and
                 // then back right by 2 * offset. With width 40, offset 3, centre 100 and maxX 110,
-                // x = 77, x2 = torvolio, and the result is 77 - 13 + 6 = 70.
+                // x = 77, x2 = 123, and the result is 77 - 13 + 6 = 70.
                 pointX = (float)(x - (x2 - maxX) + 2 * offset);
             }
             else

@@ -27,7 +27,7 @@ namespace _galreLin {
         #region private properties
         private BaseCurve _focusCurve;
         private CurveSettings _focusSettings;
-        private _pelmeRio.Tune.IgnitionTiming mIgnimitionTiming;
+        private _pelmeRio.Tune.IgnitionTiming mIgnitionTiming;
         private System.Timers.Timer _curveAnimationTimer;
         private bool _deviceConnected;
         private bool _engineRunning;
@@ -180,10 +180,10 @@ namespace _galreLin {
 
         public _pelmeRio.Tune.IgnitionTiming IgnitionTiming {
             get {
-                return this.mIgnimitionTiming;
+                return this.mIgnitionTiming;
             }
             private set {
-                this.mIgnimitionTiming = value;
+                this.mIgnitionTiming = value;
             }
         }
         public Description Description {

@@ -320,10 +320,10 @@ namespace _galreLin
             var titleColor = mChart.Titles[0].Color;
             var axisX = mChart.ChartAreas["Default"].AxisX;
             var axisY = mChart.ChartAreas["Default"].AxisY;
-            var axisXLabelColor = axisX.TitleColor;
-            var axisXTitleColor = axisX.LabelStyle.FontColor;
-            var axisYLabelColor = axisY.TitleColor;
-            var axisYTitleColor = axisY.LabelStyle.FontColor;
+            var lAxisXTitleColor = axisX.TitleColor;
+            var lAxisXLabelColor = axisX.LabelStyle.FontColor;
+            var lAxisYTitleColor = axisY.TitleColor;
+            var lAxisYLabelColor = axisY.LabelStyle.FontColor;
             mChart.Titles[0].Color = Color.Black;
             axisX.TitleColor = Color.Black;
             axisX.LabelStyle.FontColor = Color.Black;
@@ -339,10 +339,10 @@ namespace _galreLin
             //Restore original colors
             mChart.Titles[0].Color = titleColor;
             // Each property gets back the value that was read from that same property above.
-            axisX.TitleColor = axisXLabelColor;
-            axisX.LabelStyle.FontColor = axisXTitleColor;
-            axisY.TitleColor = axisYLabelColor;
-            axisY.LabelStyle.FontColor = axisYTitleColor;
+            axisX.TitleColor = lAxisXTitleColor;
+            axisX.LabelStyle.FontColor = lAxisXLabelColor;
+            axisY.TitleColor = lAxisYTitleColor;
+            axisY.LabelStyle.FontColor = lAxisYLabelColor;
 
             Size = size;
             return image;
@@ -618,15 +618,15 @@ namespace _galreLin
                 return "";
             }
 
-            float xMultiplication = 1;
+            float lXDivisor = 1;
             if (mCurve.Type == CurveType.CentrifugalSpeed)
             {
-                xMultiplication = 100;
+                lXDivisor = 100;
             }
             // The X value is divided, rounded and then multiplied by mRoundBy. For a centrifugal
             // curve with mRoundBy 100, 2345 gives 23.45, then 23, then 2300, so the label reads
             // "(2300: y)". Halves round to even.
-            pXValue = Math.Round(pXValue / xMultiplication);
+            pXValue = Math.Round(pXValue / lXDivisor);
             pXValue *= mRoundBy;
             return "(" + pXValue.ToString("##0", CultureInfo.InvariantCulture) + ": " + pYValue.ToString(mYValueMask, CultureInfo.InvariantCulture) + ")";
         }
@@ -998,13 +998,13 @@ namespace _galreLin
             this.mAxisLinesPen.Width = 1.2f * this.mSizePercentage;
             // The axis lines are drawn one pixel outside the plot corner so they do not cover
             // points on the axes.
-            PointF orEig = new PointF(
+            PointF lOrigin = new PointF(
                 (float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Minimum) - 1,
                 (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Minimum) + 1);
-            PointF perp2 = new PointF(orEig.X, (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Maximum) + 1);
-            PointF dir2 = new PointF((float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Maximum) + 1, orEig.Y);
-            e.ChartGraphics.DrawLine(this.mAxisLinesPen, orEig, perp2);
-            e.ChartGraphics.DrawLine(this.mAxisLinesPen, orEig, dir2);
+            PointF lYAxisEnd = new PointF(lOrigin.X, (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Maximum) + 1);
+            PointF lXAxisEnd = new PointF((float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Maximum) + 1, lOrigin.Y);
+            e.ChartGraphics.DrawLine(this.mAxisLinesPen, lOrigin, lYAxisEnd);
+            e.ChartGraphics.DrawLine(this.mAxisLinesPen, lOrigin, lXAxisEnd);
         }
 
         protected void PaintCrossHair(object sender, ChartPaintEventArgs e)

@@ -1182,7 +1182,7 @@ namespace _galreLin
         {
             // This runs each time the menu opens, after OnMouseDown. It keeps what OnMouseDown or
             // EnableInsert set and also switches insert off from 10 points.
-            mInsertMenuItem.Enabled &= mCurve.Points.Count < 10; //10 points
+            mInsertMenuItem.Enabled &= mCurve.Points.Count < Curve.MAX_NR_POINTS; //10 points
         }
 
         protected void InvokeCurvePointDragUpdateEvent(CurvePoint pPoint)

@@ -142,10 +142,10 @@ namespace _galreLin {
         public void SetModel(Dictionary<int, ModelValue> pModel) {
             if (global::_galreLin.Properties.Settings.Default.displayRealTimeValue) {
                 foreach (KeyValuePair<int, ModelValue> lModelValuePair in pModel) {
-                    if (lModelValuePair.Key == 0) {
+                    if (lModelValuePair.Key == CurrentEngineParameters.RPM) {
                         lModelValuePair.Value.ValueUpdateEvent += OnRPMValueUpdateEvent;
                     }
-                    if (lModelValuePair.Key == 2) {
+                    if (lModelValuePair.Key == CurrentEngineParameters.VACUUM) {
                         lModelValuePair.Value.ValueUpdateEvent += OnVacuumValueUpdateEvent;
                     }
                 }
@@ -612,7 +612,7 @@ namespace _galreLin {
 
             // Ten points is the cap shared with the insert handler: removing any point from a full
             // curve makes insertion possible again.
-            if (this.IgnitionTiming.AdvanceCurve.Points.Count < 10) {
+            if (this.IgnitionTiming.AdvanceCurve.Points.Count < Curve.MAX_NR_POINTS) {
                 mAdvanceCurve.EnableInsert(true);
             }
         }
@@ -626,7 +626,7 @@ namespace _galreLin {
 
             // Insertion is switched off exactly when the curve reaches ten points; the delete
             // handler switches it back on below ten.
-            if (this.IgnitionTiming.AdvanceCurve.Points.Count == 10) {
+            if (this.IgnitionTiming.AdvanceCurve.Points.Count == Curve.MAX_NR_POINTS) {
                 mAdvanceCurve.EnableInsert(false);
             }
         }
@@ -645,7 +645,7 @@ namespace _galreLin {
             this.mVacuumCurve.SelectCurvePoint(null);
 
             // Same ten-point cap as the advance curve.
-            if (this.IgnitionTiming.VacuumCurve.Points.Count < 10) {
+            if (this.IgnitionTiming.VacuumCurve.Points.Count < Curve.MAX_NR_POINTS) {
                 mVacuumCurve.EnableInsert(true);
             }
         }
@@ -658,7 +658,7 @@ namespace _galreLin {
             this.mVacuumCurve.SelectCurvePoint(lPoint);
 
             // Same ten-point cap as the advance curve; the delete handler re-enables insertion.
-            if (this.IgnitionTiming.VacuumCurve.Points.Count == 10) {
+            if (this.IgnitionTiming.VacuumCurve.Points.Count == Curve.MAX_NR_POINTS) {
                 mVacuumCurve.EnableInsert(false);
             }
         }

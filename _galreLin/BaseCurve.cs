@@ -211,8 +211,7 @@ namespace _galreLin
         {
             // The value is first clamped to the Y axis range and then to the vacuum sign rules.
             // The vacuum rules win, so the result can be 0 even outside that range.
-            double oldValue = pNewValue;
-            double newValue = oldValue;
+            double newValue = pNewValue;
 
             if (newValue > mChartArea.AxisY.Maximum)
             {
@@ -830,8 +829,7 @@ namespace _galreLin
             if (pE.ClickedItem.Name == "InsertItem")
             {
                 //convert screen to client coordinates
-                Point clientCoords = this.PointToClient(mContextMenuStrip.Location);
-                InsertPointAt(clientCoords);
+                InsertPointAt(this.PointToClient(mContextMenuStrip.Location));
             }
             else if (pE.ClickedItem.Name == "DeleteItem")
             {

@@ -211,8 +211,7 @@ namespace _galreLin
         {
             // The value is first clamped to the Y axis range and then to the vacuum sign rules.
             // The vacuum rules win, so the result can be 0 even outside that range.
-            double oldValue = pNewValue;
-            double newValue = oldValue;
+            double newValue = pNewValue;
 
             if (newValue > mChartArea.AxisY.Maximum)
             {
@@ -320,10 +319,10 @@ namespace _galreLin
             var titleColor = mChart.Titles[0].Color;
             var axisX = mChart.ChartAreas["Default"].AxisX;
             var axisY = mChart.ChartAreas["Default"].AxisY;
-            var axisXLabelColor = axisX.TitleColor;
-            var axisXTitleColor = axisX.LabelStyle.FontColor;
-            var axisYLabelColor = axisY.TitleColor;
-            var axisYTitleColor = axisY.LabelStyle.FontColor;
+            var lAxisXTitleColor = axisX.TitleColor;
+            var lAxisXLabelColor = axisX.LabelStyle.FontColor;
+            var lAxisYTitleColor = axisY.TitleColor;
+            var lAxisYLabelColor = axisY.LabelStyle.FontColor;
             mChart.Titles[0].Color = Color.Black;
             axisX.TitleColor = Color.Black;
             axisX.LabelStyle.FontColor = Color.Black;
@@ -339,10 +338,10 @@ namespace _galreLin
             //Restore original colors
             mChart.Titles[0].Color = titleColor;
             // Each property gets back the value that was read from that same property above.
-            axisX.TitleColor = axisXLabelColor;
-            axisX.LabelStyle.FontColor = axisXTitleColor;
-            axisY.TitleColor = axisYLabelColor;
-            axisY.LabelStyle.FontColor = axisYTitleColor;
+            axisX.TitleColor = lAxisXTitleColor;
+            axisX.LabelStyle.FontColor = lAxisXLabelColor;
+            axisY.TitleColor = lAxisYTitleColor;
+            axisY.LabelStyle.FontColor = lAxisYLabelColor;
 
             Size = size;
             return image;
@@ -618,15 +617,15 @@ namespace _galreLin
                 return "";
             }
 
-            float xMultiplication = 1;
+            float lXDivisor = 1;
             if (mCurve.Type == CurveType.CentrifugalSpeed)
             {
-                xMultiplication = 100;
+                lXDivisor = 100;
             }
             // The X value is divided, rounded and then multiplied by mRoundBy. For a centrifugal
             // curve with mRoundBy 100, 2345 gives 23.45, then 23, then 2300, so the label reads
             // "(2300: y)". Halves round to even.
-            pXValue = Math.Round(pXValue / xMultiplication);
+            pXValue = Math.Round(pXValue / lXDivisor);
             pXValue *= mRoundBy;
             return "(" + pXValue.ToString("##0", CultureInfo.InvariantCulture) + ": " + pYValue.ToString(mYValueMask, CultureInfo.InvariantCulture) + ")";
         }
@@ -830,8 +829,7 @@ namespace _galreLin
             if (pE.ClickedItem.Name == "InsertItem")
             {
                 //convert screen to client coordinates
-                Point clientCoords = this.PointToClient(mContextMenuStrip.Location);
-                InsertPointAt(clientCoords);
+                InsertPointAt(this.PointToClient(mContextMenuStrip.Location));
             }
             else if (pE.ClickedItem.Name == "DeleteItem")
             {
@@ -998,13 +996,13 @@ namespace _galreLin
             this.mAxisLinesPen.Width = 1.2f * this.mSizePercentage;
             // The axis lines are drawn one pixel outside the plot corner so they do not cover
             // points on the axes.
-            PointF orEig = new PointF(
+            PointF lOrigin = new PointF(
                 (float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Minimum) - 1,
                 (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Minimum) + 1);
-            PointF perp2 = new PointF(orEig.X, (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Maximum) + 1);
-            PointF dir2 = new PointF((float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Maximum) + 1, orEig.Y);
-            e.ChartGraphics.DrawLine(this.mAxisLinesPen, orEig, perp2);
-            e.ChartGraphics.DrawLine(this.mAxisLinesPen, orEig, dir2);
+            PointF lYAxisEnd = new PointF(lOrigin.X, (float)mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Maximum) + 1);
+            PointF lXAxisEnd = new PointF((float)mChartArea.AxisX.ValueToPixelPosition(mChartArea.AxisX.Maximum) + 1, lOrigin.Y);
+            e.ChartGraphics.DrawLine(this.mAxisLinesPen, lOrigin, lYAxisEnd);
+            e.ChartGraphics.DrawLine(this.mAxisLinesPen, lOrigin, lXAxisEnd);
         }
 
         protected void PaintCrossHair(object sender, ChartPaintEventArgs e)
@@ -1119,7 +1117,7 @@ namespace _galreLin
             double minY = mChartArea.AxisY.ValueToPixelPosition(mChartArea.AxisY.Minimum);
 
             // The label is centred on pCenter with offset padding on each side. With width 40,
-            // offset 3 and centre 100, the span is 77 to torvolio.
+            // offset 3 and centre 100, the span is 77 to 123.
             double x = pCenter.X - (size.Width / 2 + offset);
             double x2 = pCenter.X + (size.Width / 2 + offset);
 
@@ -1133,7 +1131,7 @@ namespace _galreLin
             {
                 // If the label would cross the right axis, it is shifted left by the overflow and
                 // then back right by 2 * offset. With width 40, offset 3, centre 100 and maxX 110,
-                // x = 77, x2 = torvolio, and the result is 77 - 13 + 6 = 70.
+                // x = 77, x2 = 123, and the result is 77 - 13 + 6 = 70.
                 pointX = (float)(x - (x2 - maxX) + 2 * offset);
             }
             else
@@ -1182,7 +1180,7 @@ namespace _galreLin
         {
             // This runs each time the menu opens, after OnMouseDown. It keeps what OnMouseDown or
             // EnableInsert set and also switches insert off from 10 points.
-            mInsertMenuItem.Enabled &= mCurve.Points.Count < 10; //10 points
+            mInsertMenuItem.Enabled &= mCurve.Points.Count < Curve.MAX_NR_POINTS; //10 points
         }
 
         protected void InvokeCurvePointDragUpdateEvent(CurvePoint pPoint)

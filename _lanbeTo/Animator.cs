@@ -27,7 +27,7 @@ namespace _lanbeTo
 
         public Animator(ModelValue pObject, String pProperty,
                         float pFromValue, float pToValue, int pDurationMillis,
-                        float pAcceleration, float Deceleration)
+                        float pAcceleration, float pDeceleration)
         {
             mModelValue = pObject;
             mDurationMillis = pDurationMillis;

@@ -27,11 +27,11 @@ namespace _lanbeTo
             {
                 if (lNewer)
                 {
-                    DialogResult p = MessageBox.Show(pOwner, "There is a newer version available.\nDownload the new version?", "Check for New Version", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    DialogResult lAnswer = MessageBox.Show(pOwner, "There is a newer version available.\nDownload the new version?", "Check for New Version", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     Uri lDownloadUri;
                     // Only an absolute http or https URL is handed to Process.Start. A missing
                     // url, or one with another scheme, is skipped without a message.
-                    if (p == DialogResult.Yes
+                    if (lAnswer == DialogResult.Yes
                         && Uri.TryCreate(lDownloadUrl, UriKind.Absolute, out lDownloadUri)
                         && (lDownloadUri.Scheme == Uri.UriSchemeHttp || lDownloadUri.Scheme == Uri.UriSchemeHttps))
                     {
@@ -62,7 +62,7 @@ namespace _lanbeTo
         /// </summary>
         public static bool NewerAvailable(string pXmlUrl, ref string pDownloadUrl, ref bool pTimeout, string pCurrentVersion)
         {
-            Version lCurrentVersion = null;
+            Version lLatestVersion = null;
             XmlTextReader lXmlReader = null;
 
             HttpWebRequest lWebRequest = (HttpWebRequest)WebRequest.Create(pXmlUrl);
@@ -82,7 +82,7 @@ namespace _lanbeTo
 
                 lXmlReader.MoveToContent();
                 string lElement = "";
-                // If the root is not "tune", nothing is read and lCurrentVersion stays null.
+                // If the root is not "tune", nothing is read and lLatestVersion stays null.
                 // Version.CompareTo(null) returns 1, so the result is false.
                 if ((lXmlReader.NodeType == XmlNodeType.Element) && (lXmlReader.Name == "tune"))
                 {
@@ -101,7 +101,7 @@ namespace _lanbeTo
                                 switch (lElement)
                                 {
                                     case "version":
-                                        lCurrentVersion = new Version(lXmlReader.Value);
+                                        lLatestVersion = new Version(lXmlReader.Value);
                                         break;
                                     case "url":
                                         pDownloadUrl = lXmlReader.Value;
@@ -135,7 +135,7 @@ namespace _lanbeTo
             // caller.
             Version lCurrentLocalVersion = new Version(pCurrentVersion);
 
-            if (lCurrentLocalVersion.CompareTo(lCurrentVersion) < 0)
+            if (lCurrentLocalVersion.CompareTo(lLatestVersion) < 0)
             {
                 return true;
             }

@@ -16,14 +16,14 @@ namespace _lanbeTo
     /// Each image is kept as given and rescaled by Resize. User paint with double buffering avoids
     /// flicker when switching images.
     /// </summary>
-    public SmoothButton( Image pEnabeldImage, Image pDisabledImage, Image pOnMouseOver )
+    public SmoothButton( Image pEnabledImage, Image pDisabledImage, Image pMouseOverImage )
     {
       InitializeComponent();
 
       SetStyle( ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true );
-      mFileEnabledImage = pEnabeldImage;
+      mFileEnabledImage = pEnabledImage;
       mFileDisabledImage = pDisabledImage;
-      mFileMouseOverImage = pOnMouseOver;
+      mFileMouseOverImage = pMouseOverImage;
 
      MouseEnter += OnMouseEnter;
       MouseLeave += OnMouseLeave;

@@ -36,7 +36,7 @@ namespace _lanbeTo
       this.Name = "SmoothTabButton";
       this.Size = new System.Drawing.Size(147, 46);
       this.MouseLeave += new System.EventHandler(this.SmoothTabButton_MouseLeave);
-      this.MouseEnter += new System.EventHandler(this.SmoothButton_MouseEnter);
+      this.MouseEnter += new System.EventHandler(this.SmoothTabButton_MouseEnter);
       this.ResumeLayout(false);
 
     }

@@ -39,13 +39,13 @@ namespace _lanbeTo
     {
       // Tabs are equal slices: a 300 pixel strip with 3 tabs gives 100 pixel slices, so X = 250
       // selects tab 2.
-      int tabID = (int)( pE.X/mTabWidth );
+      int lTabID = (int)( pE.X/mTabWidth );
 
       // The event fires only on a change; clicking the current tab, or right of the strip's image
       // where the control is wider than it, does nothing.
-      if( tabID != SelectedTabIndex && tabID < mTabImages.Count )
+      if( lTabID != SelectedTabIndex && lTabID < mTabImages.Count )
       {
-        SelectedTabIndex = tabID;
+        SelectedTabIndex = lTabID;
         Invalidate();
         InvokeTabSelectedEvent( SelectedTabIndex );
       }
@@ -83,7 +83,7 @@ namespace _lanbeTo
       }
     }
 
-    private void SmoothButton_MouseEnter( object pSender, EventArgs pE )
+    private void SmoothTabButton_MouseEnter( object pSender, EventArgs pE )
     {
       Cursor = Cursors.Hand;
     }

@@ -418,24 +418,24 @@ namespace _lanbeTo
         {
           e.Handled = true;
 
-          char lTest = KeyState.ToChar(e);
+          char lChar = KeyState.ToChar(e);
 
-          if (lTest != '_')
+          if (lChar != '_')
           {
             // MaxDigits counts every character, including '-' and the separator. With MaxDigits 2,
             // "-5" accepts no further digit. With a selection, any character other than '_'
             // replaces it.
-            if ((char.IsDigit(lTest) && mText.Length < MaxDigits) || mSelectionStartIndex != -1)
+            if ((char.IsDigit(lChar) && mText.Length < MaxDigits) || mSelectionStartIndex != -1)
             {
               if (mSelectionStartIndex != -1)
               {
-                mText = mText.Remove(mSelectionStartIndex, mSelectionEndIndex - mSelectionStartIndex).Insert(mSelectionStartIndex, lTest.ToString());
+                mText = mText.Remove(mSelectionStartIndex, mSelectionEndIndex - mSelectionStartIndex).Insert(mSelectionStartIndex, lChar.ToString());
                 mCaretIndex = mText.Length;
                 mSelectionStartIndex = -1;
               }
               else
               {
-                mText = mText.Insert(mCaretIndex, lTest.ToString());
+                mText = mText.Insert(mCaretIndex, lChar.ToString());
                 mCaretIndex++;
               }
             }

@@ -195,7 +195,7 @@ namespace _lanbeTo
       lStringFormat.Alignment = StringAlignment.Near;
       lStringFormat.LineAlignment = StringAlignment.Near;
 
-      var y = Size.Height;
+      var lHeight = Size.Height;
       var lYPos = 0.0f;
       var testString = "X";
 
@@ -203,9 +203,9 @@ namespace _lanbeTo
       // Example: height 185 and 16 px rows give ceil(11.56) = 12. Then 185/6 is integer 30, 30/16
       // = 1.875, which rounds up to 2, leaving 10 rows for completed lines above the unfinished
       // one.
-      var lVisibleRows = (int)Math.Ceiling(y / lSize.Height);
+      var lVisibleRows = (int)Math.Ceiling(lHeight / lSize.Height);
 
-      var lFixInt = (int)Math.Ceiling(y / 6 / lSize.Height);
+      var lFixInt = (int)Math.Ceiling(lHeight / 6 / lSize.Height);
 
       lVisibleRows -= lFixInt;
 
@@ -240,26 +240,26 @@ namespace _lanbeTo
         var lPen = new Pen(lBrush);
         lPen.Color = Color.Black;
         var lCaretString = new StringBuilder();
-        var str = _stringBuilder.ToString();
-        var num = 0;
+        var lPendingText = _stringBuilder.ToString();
+        var lCount = 0;
 
         // The caret x is the width of as many 'X' as the unfinished line has characters. This
         // matches the text only in a fixed-pitch font such as the designer's Courier New.
-        while (num < str.Length)
+        while (lCount < lPendingText.Length)
         {
           lCaretString.Append("X");
-          num++;
+          lCount++;
         }
 
         var lSizeOfString = e.Graphics.MeasureString(lCaretString.ToString(), Font, Size.Width, lStringFormat);
         var lWidth = lSizeOfString.Width;
 
         // The block caret is half a character wide and two thirds of a row high.
-        var lcaretWidth = lSize.Width - lSize.Width / 2f;
-        var lCaretHeght = lSize.Height - lSize.Height / 3f;
+        var lCaretWidth = lSize.Width - lSize.Width / 2f;
+        var lCaretHeight = lSize.Height - lSize.Height / 3f;
 
-        g.DrawRectangle(lPen, lWidth + 2.0f, lTotalHeight, lcaretWidth, lCaretHeght);
-        g.FillRectangle(lBrush, lWidth + 2.0f, lTotalHeight, lcaretWidth, lCaretHeght);
+        g.DrawRectangle(lPen, lWidth + 2.0f, lTotalHeight, lCaretWidth, lCaretHeight);
+        g.FillRectangle(lBrush, lWidth + 2.0f, lTotalHeight, lCaretWidth, lCaretHeight);
 
         lPen.Dispose();
       }

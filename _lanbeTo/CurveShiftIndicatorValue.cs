@@ -296,7 +296,7 @@ namespace _lanbeTo
             // shown. Fewer than two characters makes Parse throw.
             float lValue = (float)Int32.Parse(pData.Substring(1), NumberStyles.HexNumber);
 
-            int lGearPosition = (int)Int32.Parse(pData.Substring(0, 1), NumberStyles.HexNumber);
+            int lGearPosition = Int32.Parse(pData.Substring(0, 1), NumberStyles.HexNumber);
 
             // The curve is set before the value, so StartAnimation picks the frame list for the
             // new curve.

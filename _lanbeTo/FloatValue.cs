@@ -379,8 +379,8 @@ namespace _lanbeTo
                     // The extra 90 degrees turns the dot's +x axis onto the needle's zero
                     // direction, straight down. For example, 6000 gives 0.75*270 + 90 = 292.5
                     // degrees.
-                    float lRpmMinAngle = (float)(lMinRPMDotPercentage * 270) + (float)(90);
-                    float lRpmMaxAngle = (float)(lMaxRPMDotPercentage * 270) + (float)(90);
+                    float lRpmMinAngle = lMinRPMDotPercentage * 270 + 90;
+                    float lRpmMaxAngle = lMaxRPMDotPercentage * 270 + 90;
 
                     lLCDTransform.Translate(lCenter.X, lCenter.Y);
                     g.Transform = lLCDTransform;

@@ -62,11 +62,9 @@ namespace _lanbeTo
     /// </summary>
     public void AppendText(String pText)
     {
-      String str = pText;
-
-      for (var i = 0; i < str.Length; i++)
+      for (var i = 0; i < pText.Length; i++)
       {
-        var c = str[i];
+        var c = pText[i];
 
         if (c == '\n')
         {
@@ -197,9 +195,8 @@ namespace _lanbeTo
 
       var lHeight = Size.Height;
       var lYPos = 0.0f;
-      var testString = "X";
 
-      var lSize = g.MeasureString(testString, Font, Size.Width, lStringFormat);
+      var lSize = g.MeasureString("X", Font, Size.Width, lStringFormat);
       // Example: height 185 and 16 px rows give ceil(11.56) = 12. Then 185/6 is integer 30, 30/16
       // = 1.875, which rounds up to 2, leaving 10 rows for completed lines above the unfinished
       // one.

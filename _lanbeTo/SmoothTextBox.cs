@@ -420,7 +420,7 @@ namespace _lanbeTo
 
           char lChar = KeyState.ToChar(e);
 
-          if (lChar != '_')
+          if (lChar != KeyState.NOT_A_DIGIT)
           {
             // MaxDigits counts every character, including '-' and the separator. With MaxDigits 2,
             // "-5" accepts no further digit. With a selection, any character other than '_'

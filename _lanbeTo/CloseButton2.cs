@@ -55,7 +55,7 @@ namespace _lanbeTo
       if( mShowWhenMouseOver && mMouseOver )
       {
         pE.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-        // The cross keeps a margin of a quarter of the smaller side, e.g. 15 pixels at 60 by 58.
+        // The cross keeps a margin of a quarter of the smaller side, e.g. 14 pixels at 60 by 58.
         int lMargin = Math.Min( Width, Height )/4;
         using( Pen lPen = new Pen( ForeColor, lMargin/3f ) )
         {

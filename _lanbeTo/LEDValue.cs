@@ -24,8 +24,8 @@ namespace _lanbeTo
         Point mELocationOffset;
         Point mLLocationOffset;
 
-        Point mLocationE;   // Indicator's location
-        Point mLocationL;   // Value's location
+        Point mLocationE;   // E lamp's location
+        Point mLocationL;   // L lamp's location
 
         int mGap = 20;
         int mDefaultGap = 20;

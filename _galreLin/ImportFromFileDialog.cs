@@ -264,7 +264,7 @@ namespace _galreLin
 			}
 		}
 
-		private void mFilesListView_SelectedIndexChanged(object sender, EventArgs e)
+		private void OnFilesListViewSelectedIndexChanged(object sender, EventArgs e)
 		{
 			if (_filesListView.SelectedItems.Count > 0)
 			{
@@ -290,7 +290,7 @@ namespace _galreLin
 			_watcher.Dispose();
 		}
 
-		private void mChooseFolderButton_Click_1(object sender, EventArgs e)
+		private void OnChooseFolderButtonClick(object sender, EventArgs e)
 		{
 			var dialog = new FolderBrowserDialog();
 			dialog.SelectedPath = Settings.Default.importDirectory;
@@ -409,7 +409,7 @@ namespace _galreLin
 			this._filesListView.TabIndex = 7;
 			this._filesListView.UseCompatibleStateImageBehavior = false;
 			this._filesListView.View = View.List;
-			this._filesListView.SelectedIndexChanged += new System.EventHandler(this.mFilesListView_SelectedIndexChanged);
+			this._filesListView.SelectedIndexChanged += new System.EventHandler(this.OnFilesListViewSelectedIndexChanged);
 			// 
 			// imageList1
 			// 
@@ -449,7 +449,7 @@ namespace _galreLin
 			this.mChooseFolderButton.TabIndex = 4;
 			this.mChooseFolderButton.Text = "Choose Folder";
 			this.mChooseFolderButton.UseVisualStyleBackColor = true;
-			this.mChooseFolderButton.Click += new System.EventHandler(this.mChooseFolderButton_Click_1);
+			this.mChooseFolderButton.Click += new System.EventHandler(this.OnChooseFolderButtonClick);
 			// 
 			// mLblChooseFolder
 			// 

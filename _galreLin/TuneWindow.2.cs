@@ -1162,12 +1162,12 @@ namespace _galreLin
             OnTuneWindowFormClosing(null, null);
         }
 
-        private void metricToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnMetricMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(false);
         }
 
-        private void imperialToolStripMenuItem_Click(object pSender,
+        private void OnImperialMenuItemClick(object pSender,
                                                      EventArgs pE)
         {
             ShowMetricOrImperialMenu(true);
@@ -1235,7 +1235,7 @@ namespace _galreLin
 			window.Show(this);
         }
 
-        private void mImportFromFileMenuItem_Click(object sender,
+        private void OnImportFromFileMenuItemClick(object sender,
                                                     EventArgs e)
         {
 
@@ -1593,7 +1593,7 @@ namespace _galreLin
             this._importFromFileMenuItem.Name = "_importFromFileMenuItem";
             this._importFromFileMenuItem.Size = new System.Drawing.Size(292, 38);
             this._importFromFileMenuItem.Text = "Import from File";
-            this._importFromFileMenuItem.Click += new System.EventHandler(this.mImportFromFileMenuItem_Click);
+            this._importFromFileMenuItem.Click += new System.EventHandler(this.OnImportFromFileMenuItemClick);
             // 
             // _exportToFileMenuItem
             // 
@@ -1652,14 +1652,14 @@ namespace _galreLin
             this.mMetricMenuItem.Name = "mMetricMenuItem";
             this.mMetricMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mMetricMenuItem.Text = "Metric";
-            this.mMetricMenuItem.Click += new System.EventHandler(this.metricToolStripMenuItem_Click);
+            this.mMetricMenuItem.Click += new System.EventHandler(this.OnMetricMenuItemClick);
             // 
             // mImperialMenuItem
             // 
             this.mImperialMenuItem.Name = "mImperialMenuItem";
             this.mImperialMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mImperialMenuItem.Text = "Imperial";
-            this.mImperialMenuItem.Click += new System.EventHandler(this.imperialToolStripMenuItem_Click);
+            this.mImperialMenuItem.Click += new System.EventHandler(this.OnImperialMenuItemClick);
             // 
             // fullscreenToolStripMenuItem
             // 

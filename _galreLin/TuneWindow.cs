@@ -1260,12 +1260,12 @@ namespace _galreLin
             OnTuneWindowFormClosing(null, null);
         }
 
-        private void metricToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnMetricMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(false);
         }
 
-        private void imperialToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnImperialMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(true);
         }
@@ -1323,7 +1323,7 @@ namespace _galreLin
             aboutWindow.Show(this);
         }
 
-        private void mImportFromFileMenuItem_Click(object sender, EventArgs e)
+        private void OnImportFromFileMenuItemClick(object sender, EventArgs e)
         {
             ImportFromFileDialog importDialog = new ImportFromFileDialog(_curvesPanel.ActiveCurveId, _curveReaderWriter);
             
@@ -1668,7 +1668,7 @@ namespace _galreLin
             this._importFromFileMenuItem.Name = "_importFromFileMenuItem";
             this._importFromFileMenuItem.Size = new System.Drawing.Size(292, 38);
             this._importFromFileMenuItem.Text = "Import from File";
-            this._importFromFileMenuItem.Click += new System.EventHandler(this.mImportFromFileMenuItem_Click);
+            this._importFromFileMenuItem.Click += new System.EventHandler(this.OnImportFromFileMenuItemClick);
             // 
             // _exportToFileMenuItem
             // 
@@ -1727,14 +1727,14 @@ namespace _galreLin
             this.mMetricMenuItem.Name = "mMetricMenuItem";
             this.mMetricMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mMetricMenuItem.Text = "Metric";
-            this.mMetricMenuItem.Click += new System.EventHandler(this.metricToolStripMenuItem_Click);
+            this.mMetricMenuItem.Click += new System.EventHandler(this.OnMetricMenuItemClick);
             // 
             // mImperialMenuItem
             // 
             this.mImperialMenuItem.Name = "mImperialMenuItem";
             this.mImperialMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mImperialMenuItem.Text = "Imperial";
-            this.mImperialMenuItem.Click += new System.EventHandler(this.imperialToolStripMenuItem_Click);
+            this.mImperialMenuItem.Click += new System.EventHandler(this.OnImperialMenuItemClick);
             // 
             // fullscreenToolStripMenuItem
             // 

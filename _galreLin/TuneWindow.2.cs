@@ -30,7 +30,7 @@ namespace _galreLin
 
         public static LogWriter TuneLogger;
 
-        private DetectDriverInstallationDialog _detectDriverInstallationDialogDialog;
+        private DetectDriverInstallationDialog mDetectDriverInstallationDialog;
         private readonly DeviceConnection _deviceConnection;
         private readonly TuneSettings _tuneSettings = new TuneSettings();
         private CurveReaderWriter _curveReaderWriter;
@@ -1462,18 +1462,18 @@ namespace _galreLin
         {
             if (Properties.Settings.Default.disableUsbDriverDetection)
                 return;
-            _detectDriverInstallationDialogDialog = new DetectDriverInstallationDialog();
-            _detectDriverInstallationDialogDialog.BringToFront();
-            _detectDriverInstallationDialogDialog.TopMost = true;
-            _detectDriverInstallationDialogDialog.ShowDialog();
+            mDetectDriverInstallationDialog = new DetectDriverInstallationDialog();
+            mDetectDriverInstallationDialog.BringToFront();
+            mDetectDriverInstallationDialog.TopMost = true;
+            mDetectDriverInstallationDialog.ShowDialog();
             // Cancel runs the FormClosing handlers, which save the window settings and exit.
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.Cancel)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.Cancel)
             {
                 OnFormClosing(null);
             }
-            else if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.OK)
+            else if (mDetectDriverInstallationDialog.DialogResult == DialogResult.OK)
             {
-                Properties.Settings.Default.disableUsbDriverDetection = _detectDriverInstallationDialogDialog.DoNotShowAgain;
+                Properties.Settings.Default.disableUsbDriverDetection = mDetectDriverInstallationDialog.DoNotShowAgain;
                 Properties.Settings.Default.Save();
                 _deviceConnection.StartDiscovering(false, false);
             }

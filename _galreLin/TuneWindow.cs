@@ -35,7 +35,7 @@ namespace _galreLin
     /// </summary>
     public class TuneWindow : Form
     {
-        private _lanbeTo.DetectDriverInstallationDialog _detectDriverInstallationDialogDialog;
+        private _lanbeTo.DetectDriverInstallationDialog mDetectDriverInstallationDialog;
         
         /// <summary>
         /// Shared with the logging dialog.
@@ -1565,19 +1565,19 @@ namespace _galreLin
                 return;
             }
 
-            _detectDriverInstallationDialogDialog = new DetectDriverInstallationDialog();
-            _detectDriverInstallationDialogDialog.BringToFront();
-            _detectDriverInstallationDialogDialog.TopMost = true;
-            _detectDriverInstallationDialogDialog.ShowDialog();
+            mDetectDriverInstallationDialog = new DetectDriverInstallationDialog();
+            mDetectDriverInstallationDialog.BringToFront();
+            mDetectDriverInstallationDialog.TopMost = true;
+            mDetectDriverInstallationDialog.ShowDialog();
             
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.Cancel)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.Cancel)
             {
                 OnFormClosing(null);
                 return;
             }
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.OK)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.OK)
             {
-                Properties.Settings.Default.disableUsbDriverDetection = _detectDriverInstallationDialogDialog.DoNotShowAgain;
+                Properties.Settings.Default.disableUsbDriverDetection = mDetectDriverInstallationDialog.DoNotShowAgain;
                 Properties.Settings.Default.Save();
 
                 _deviceConnection.StartDiscovering(false, false);

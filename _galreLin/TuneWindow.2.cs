@@ -309,9 +309,9 @@ namespace _galreLin
         {
             get
             {
-                var mAssemblyName = Assembly.GetExecutingAssembly().GetName();
+                var lAssemblyName = Assembly.GetExecutingAssembly().GetName();
 
-                return mAssemblyName.Version.Major + "." + mAssemblyName.Version.Minor + "." + mAssemblyName.Version.Build;
+                return lAssemblyName.Version.Major + "." + lAssemblyName.Version.Minor + "." + lAssemblyName.Version.Build;
             }
         }
 
@@ -420,7 +420,7 @@ namespace _galreLin
             {
                 for (int j = 0; j < curve.Points.Count; j++)
                 {
-                    CurvePoint advancePoint = curve.Points[j];
+                    CurvePoint lPoint = curve.Points[j];
 
                     string rpm = "";
                     string advance = "";
@@ -430,14 +430,14 @@ namespace _galreLin
                     // Advance points use a four-digit RPM, e.g. 800 gives "0800". Vacuum points
                     // use "P" and a three-digit vacuum, e.g. 20 gives "P020".
                     if (curve.Type == CurveType.Advance)
-                        rpm = advancePoint.RPM.ToString().PadLeft(4, '0');
+                        rpm = lPoint.RPM.ToString().PadLeft(4, '0');
                     if(curve.Type == CurveType.Vacuum)
                     {                   
-                         rpm = advancePoint.Vacuum.ToString().PadLeft(3, '0');                     
+                         rpm = lPoint.Vacuum.ToString().PadLeft(3, '0');                     
                         rpm = "P" + rpm;
                     }
                     // The sign is dropped, so -4.0 and 4.0 are both written as "04.0".
-                    double advanceDegrees = (advancePoint.Degrees < 0) ? -advancePoint.Degrees : advancePoint.Degrees;
+                    double advanceDegrees = (lPoint.Degrees < 0) ? -lPoint.Degrees : lPoint.Degrees;
 
                     // Two integer digits and one decimal, e.g. 12.5 gives "12.5" and 5 gives
                     // "05.0", always with a decimal point. Zero is always written as "00.0".
@@ -1374,8 +1374,8 @@ namespace _galreLin
                     vacuumCurve.VacuumPoint = vacuumPoints.ToArray();
 
 
-                    XMLImportExport _xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-                    _xmlImportExport.WriteXmlFile(path, tune);
+                    XMLImportExport lXmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
+                    lXmlImportExport.WriteXmlFile(path, tune);
                 }
             }
         }

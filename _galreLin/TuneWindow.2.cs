@@ -905,8 +905,7 @@ namespace _galreLin
         
         private void OnFullscreenMenuItemClick(object pSender, EventArgs pE)
         {
-            bool fullScreen = !_fullScreen.IsFullScreen();
-            FullScreen(fullScreen);
+            FullScreen(!_fullScreen.IsFullScreen());
         }
 
         /// <summary>
@@ -963,8 +962,7 @@ namespace _galreLin
             else if ((pE.Alt && pE.KeyCode == Keys.Return) ||
                      (pE.KeyCode == Keys.F11))
             {
-                bool fullScreen = !_fullScreen.IsFullScreen();
-                FullScreen(fullScreen);
+                FullScreen(!_fullScreen.IsFullScreen());
             }
             if(pE.KeyCode == Keys.F8)
             {
@@ -1271,9 +1269,8 @@ namespace _galreLin
                     return;
                 if (!AcceptImportFile)
                     return;
-                string file = path;
                 XMLImportExport xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-                Tune tune = xmlImportExport.ReadXmlFile(file);
+                Tune tune = xmlImportExport.ReadXmlFile(path);
                 if (tune == null)
                 {
                     UpdateConnectionLog("Error loading XML file");

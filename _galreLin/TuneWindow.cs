@@ -1001,8 +1001,7 @@ namespace _galreLin
 
         private void OnFullscreenMenuItemClick(object sender, EventArgs args)
         {
-            bool fullScreen = !_fullScreen.IsFullScreen();
-            FullScreen(fullScreen);
+            FullScreen(!_fullScreen.IsFullScreen());
         }
 
         /// <summary>
@@ -1062,8 +1061,7 @@ namespace _galreLin
             }
             else if ((args.Alt && args.KeyCode == Keys.Return) || (args.KeyCode == Keys.F11))
             {
-                bool fullScreen = !_fullScreen.IsFullScreen();
-                FullScreen(fullScreen);
+                FullScreen(!_fullScreen.IsFullScreen());
             }
 
             // Toggles and persists the stopwatch exactly as the menu item does.
@@ -1366,9 +1364,8 @@ namespace _galreLin
                 return;
             }
 
-            var filename = path;
             var xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-            Tune tune = xmlImportExport.ReadXmlFile(filename);
+            Tune tune = xmlImportExport.ReadXmlFile(path);
 
             if (tune == null)
             {

@@ -333,9 +333,9 @@ namespace _galreLin
             {
                 ShowMe();
             }
-            if (m.Msg == 0x112) // WM_SYSCOMMAND
+            if (m.Msg == NativeMethods.WM_SYSCOMMAND)
             {
-                if (m.WParam == new IntPtr(0xF030)) // SC_MAXIMIZE
+                if (m.WParam == new IntPtr(NativeMethods.SC_MAXIMIZE))
                 {
                     _lastSizeBeforeFullscreen = Size;
                     _lastLocationBeforeFullscreen = Location;

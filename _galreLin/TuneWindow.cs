@@ -958,7 +958,7 @@ namespace _galreLin
                             // ignore form feed
                             break;
                         case (char) 0x0d:
-                        case (char) ' ':
+                        case ' ':
                             if (_currentData.Length >= 3)
                             {
                                 // The first token after a quiet period withdraws the settings that
@@ -1222,11 +1222,11 @@ namespace _galreLin
             float scaleFactor = 1.0f;
             if ((float)mDockPanel.Width / (float)mDockPanel.Height  > scaleRatio)
             {
-                scaleFactor = ((float)mDockPanel.Height) / 600.0f;
+                scaleFactor = mDockPanel.Height / 600.0f;
             }
             if ((float)mDockPanel.Width / (float)mDockPanel.Height <= scaleRatio)
             {
-                scaleFactor = ((float)mDockPanel.Width) / 800.0f;
+                scaleFactor = mDockPanel.Width / 800.0f;
             }
 
             newSize = new Size((int)Math.Round(scaleFactor * 800), (int)Math.Round(scaleFactor * 600));

@@ -441,7 +441,7 @@ namespace _galreLin
 
                     // Two integer digits and one decimal, e.g. 12.5 gives "12.5" and 5 gives
                     // "05.0", always with a decimal point. Zero is always written as "00.0".
-                    advance = String.Format(CultureInfo.InvariantCulture, "{00:00.0}", advanceDegrees);
+                    advance = String.Format(CultureInfo.InvariantCulture, "{0:00.0}", advanceDegrees);
                     if (advanceDegrees == 0)
                     {
                         advance = "00.0";

@@ -493,7 +493,7 @@ namespace _galreLin
                     }
 
                     double value = point.Degrees < 0 ? -point.Degrees : point.Degrees;
-                    degrees = string.Format(CultureInfo.InvariantCulture, "{00:00.0}", value);
+                    degrees = string.Format(CultureInfo.InvariantCulture, "{0:00.0}", value);
 
                     if (value == 0)
                     {

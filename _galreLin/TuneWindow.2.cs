@@ -30,7 +30,7 @@ namespace _galreLin
 
         public static LogWriter TuneLogger;
 
-        private DetectDriverInstallationDialog _detectDriverInstallationDialogDialog;
+        private DetectDriverInstallationDialog mDetectDriverInstallationDialog;
         private readonly DeviceConnection _deviceConnection;
         private readonly TuneSettings _tuneSettings = new TuneSettings();
         private CurveReaderWriter _curveReaderWriter;
@@ -309,9 +309,9 @@ namespace _galreLin
         {
             get
             {
-                var mAssemblyName = Assembly.GetExecutingAssembly().GetName();
+                var lAssemblyName = Assembly.GetExecutingAssembly().GetName();
 
-                return mAssemblyName.Version.Major + "." + mAssemblyName.Version.Minor + "." + mAssemblyName.Version.Build;
+                return lAssemblyName.Version.Major + "." + lAssemblyName.Version.Minor + "." + lAssemblyName.Version.Build;
             }
         }
 
@@ -420,7 +420,7 @@ namespace _galreLin
             {
                 for (int j = 0; j < curve.Points.Count; j++)
                 {
-                    CurvePoint advancePoint = curve.Points[j];
+                    CurvePoint lPoint = curve.Points[j];
 
                     string rpm = "";
                     string advance = "";
@@ -430,18 +430,18 @@ namespace _galreLin
                     // Advance points use a four-digit RPM, e.g. 800 gives "0800". Vacuum points
                     // use "P" and a three-digit vacuum, e.g. 20 gives "P020".
                     if (curve.Type == CurveType.Advance)
-                        rpm = advancePoint.RPM.ToString().PadLeft(4, '0');
+                        rpm = lPoint.RPM.ToString().PadLeft(4, '0');
                     if(curve.Type == CurveType.Vacuum)
                     {                   
-                         rpm = advancePoint.Vacuum.ToString().PadLeft(3, '0');                     
+                         rpm = lPoint.Vacuum.ToString().PadLeft(3, '0');                     
                         rpm = "P" + rpm;
                     }
                     // The sign is dropped, so -4.0 and 4.0 are both written as "04.0".
-                    double advanceDegrees = (advancePoint.Degrees < 0) ? -advancePoint.Degrees : advancePoint.Degrees;
+                    double advanceDegrees = (lPoint.Degrees < 0) ? -lPoint.Degrees : lPoint.Degrees;
 
                     // Two integer digits and one decimal, e.g. 12.5 gives "12.5" and 5 gives
                     // "05.0", always with a decimal point. Zero is always written as "00.0".
-                    advance = String.Format(CultureInfo.InvariantCulture, "{00:00.0}", advanceDegrees);
+                    advance = String.Format(CultureInfo.InvariantCulture, "{0:00.0}", advanceDegrees);
                     if (advanceDegrees == 0)
                     {
                         advance = "00.0";
@@ -905,8 +905,7 @@ namespace _galreLin
         
         private void OnFullscreenMenuItemClick(object pSender, EventArgs pE)
         {
-            bool fullScreen = !_fullScreen.IsFullScreen();
-            FullScreen(fullScreen);
+            FullScreen(!_fullScreen.IsFullScreen());
         }
 
         /// <summary>
@@ -963,8 +962,7 @@ namespace _galreLin
             else if ((pE.Alt && pE.KeyCode == Keys.Return) ||
                      (pE.KeyCode == Keys.F11))
             {
-                bool fullScreen = !_fullScreen.IsFullScreen();
-                FullScreen(fullScreen);
+                FullScreen(!_fullScreen.IsFullScreen());
             }
             if(pE.KeyCode == Keys.F8)
             {
@@ -1162,12 +1160,12 @@ namespace _galreLin
             OnTuneWindowFormClosing(null, null);
         }
 
-        private void metricToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnMetricMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(false);
         }
 
-        private void imperialToolStripMenuItem_Click(object pSender,
+        private void OnImperialMenuItemClick(object pSender,
                                                      EventArgs pE)
         {
             ShowMetricOrImperialMenu(true);
@@ -1235,7 +1233,7 @@ namespace _galreLin
 			window.Show(this);
         }
 
-        private void mImportFromFileMenuItem_Click(object sender,
+        private void OnImportFromFileMenuItemClick(object sender,
                                                     EventArgs e)
         {
 
@@ -1271,9 +1269,8 @@ namespace _galreLin
                     return;
                 if (!AcceptImportFile)
                     return;
-                string file = path;
                 XMLImportExport xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-                Tune tune = xmlImportExport.ReadXmlFile(file);
+                Tune tune = xmlImportExport.ReadXmlFile(path);
                 if (tune == null)
                 {
                     UpdateConnectionLog("Error loading XML file");
@@ -1374,8 +1371,8 @@ namespace _galreLin
                     vacuumCurve.VacuumPoint = vacuumPoints.ToArray();
 
 
-                    XMLImportExport _xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-                    _xmlImportExport.WriteXmlFile(path, tune);
+                    XMLImportExport lXmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
+                    lXmlImportExport.WriteXmlFile(path, tune);
                 }
             }
         }
@@ -1462,18 +1459,18 @@ namespace _galreLin
         {
             if (Properties.Settings.Default.disableUsbDriverDetection)
                 return;
-            _detectDriverInstallationDialogDialog = new DetectDriverInstallationDialog();
-            _detectDriverInstallationDialogDialog.BringToFront();
-            _detectDriverInstallationDialogDialog.TopMost = true;
-            _detectDriverInstallationDialogDialog.ShowDialog();
+            mDetectDriverInstallationDialog = new DetectDriverInstallationDialog();
+            mDetectDriverInstallationDialog.BringToFront();
+            mDetectDriverInstallationDialog.TopMost = true;
+            mDetectDriverInstallationDialog.ShowDialog();
             // Cancel runs the FormClosing handlers, which save the window settings and exit.
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.Cancel)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.Cancel)
             {
                 OnFormClosing(null);
             }
-            else if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.OK)
+            else if (mDetectDriverInstallationDialog.DialogResult == DialogResult.OK)
             {
-                Properties.Settings.Default.disableUsbDriverDetection = _detectDriverInstallationDialogDialog.DoNotShowAgain;
+                Properties.Settings.Default.disableUsbDriverDetection = mDetectDriverInstallationDialog.DoNotShowAgain;
                 Properties.Settings.Default.Save();
                 _deviceConnection.StartDiscovering(false, false);
             }
@@ -1593,7 +1590,7 @@ namespace _galreLin
             this._importFromFileMenuItem.Name = "_importFromFileMenuItem";
             this._importFromFileMenuItem.Size = new System.Drawing.Size(292, 38);
             this._importFromFileMenuItem.Text = "Import from File";
-            this._importFromFileMenuItem.Click += new System.EventHandler(this.mImportFromFileMenuItem_Click);
+            this._importFromFileMenuItem.Click += new System.EventHandler(this.OnImportFromFileMenuItemClick);
             // 
             // _exportToFileMenuItem
             // 
@@ -1652,14 +1649,14 @@ namespace _galreLin
             this.mMetricMenuItem.Name = "mMetricMenuItem";
             this.mMetricMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mMetricMenuItem.Text = "Metric";
-            this.mMetricMenuItem.Click += new System.EventHandler(this.metricToolStripMenuItem_Click);
+            this.mMetricMenuItem.Click += new System.EventHandler(this.OnMetricMenuItemClick);
             // 
             // mImperialMenuItem
             // 
             this.mImperialMenuItem.Name = "mImperialMenuItem";
             this.mImperialMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mImperialMenuItem.Text = "Imperial";
-            this.mImperialMenuItem.Click += new System.EventHandler(this.imperialToolStripMenuItem_Click);
+            this.mImperialMenuItem.Click += new System.EventHandler(this.OnImperialMenuItemClick);
             // 
             // fullscreenToolStripMenuItem
             // 

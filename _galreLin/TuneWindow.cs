@@ -35,7 +35,7 @@ namespace _galreLin
     /// </summary>
     public class TuneWindow : Form
     {
-        private _lanbeTo.DetectDriverInstallationDialog _detectDriverInstallationDialogDialog;
+        private _lanbeTo.DetectDriverInstallationDialog mDetectDriverInstallationDialog;
         
         /// <summary>
         /// Shared with the logging dialog.
@@ -333,9 +333,9 @@ namespace _galreLin
             {
                 ShowMe();
             }
-            if (m.Msg == 0x112) // WM_SYSCOMMAND
+            if (m.Msg == NativeMethods.WM_SYSCOMMAND)
             {
-                if (m.WParam == new IntPtr(0xF030)) // SC_MAXIMIZE
+                if (m.WParam == new IntPtr(NativeMethods.SC_MAXIMIZE))
                 {
                     _lastSizeBeforeFullscreen = Size;
                     _lastLocationBeforeFullscreen = Location;
@@ -493,7 +493,7 @@ namespace _galreLin
                     }
 
                     double value = point.Degrees < 0 ? -point.Degrees : point.Degrees;
-                    degrees = string.Format(CultureInfo.InvariantCulture, "{00:00.0}", value);
+                    degrees = string.Format(CultureInfo.InvariantCulture, "{0:00.0}", value);
 
                     if (value == 0)
                     {
@@ -958,7 +958,7 @@ namespace _galreLin
                             // ignore form feed
                             break;
                         case (char) 0x0d:
-                        case (char) ' ':
+                        case ' ':
                             if (_currentData.Length >= 3)
                             {
                                 // The first token after a quiet period withdraws the settings that
@@ -1001,8 +1001,7 @@ namespace _galreLin
 
         private void OnFullscreenMenuItemClick(object sender, EventArgs args)
         {
-            bool fullScreen = !_fullScreen.IsFullScreen();
-            FullScreen(fullScreen);
+            FullScreen(!_fullScreen.IsFullScreen());
         }
 
         /// <summary>
@@ -1062,8 +1061,7 @@ namespace _galreLin
             }
             else if ((args.Alt && args.KeyCode == Keys.Return) || (args.KeyCode == Keys.F11))
             {
-                bool fullScreen = !_fullScreen.IsFullScreen();
-                FullScreen(fullScreen);
+                FullScreen(!_fullScreen.IsFullScreen());
             }
 
             // Toggles and persists the stopwatch exactly as the menu item does.
@@ -1224,11 +1222,11 @@ namespace _galreLin
             float scaleFactor = 1.0f;
             if ((float)mDockPanel.Width / (float)mDockPanel.Height  > scaleRatio)
             {
-                scaleFactor = ((float)mDockPanel.Height) / 600.0f;
+                scaleFactor = mDockPanel.Height / 600.0f;
             }
             if ((float)mDockPanel.Width / (float)mDockPanel.Height <= scaleRatio)
             {
-                scaleFactor = ((float)mDockPanel.Width) / 800.0f;
+                scaleFactor = mDockPanel.Width / 800.0f;
             }
 
             newSize = new Size((int)Math.Round(scaleFactor * 800), (int)Math.Round(scaleFactor * 600));
@@ -1260,12 +1258,12 @@ namespace _galreLin
             OnTuneWindowFormClosing(null, null);
         }
 
-        private void metricToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnMetricMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(false);
         }
 
-        private void imperialToolStripMenuItem_Click(object pSender, EventArgs pE)
+        private void OnImperialMenuItemClick(object pSender, EventArgs pE)
         {
             ShowMetricOrImperialMenu(true);
         }
@@ -1323,7 +1321,7 @@ namespace _galreLin
             aboutWindow.Show(this);
         }
 
-        private void mImportFromFileMenuItem_Click(object sender, EventArgs e)
+        private void OnImportFromFileMenuItemClick(object sender, EventArgs e)
         {
             ImportFromFileDialog importDialog = new ImportFromFileDialog(_curvesPanel.ActiveCurveId, _curveReaderWriter);
             
@@ -1366,9 +1364,8 @@ namespace _galreLin
                 return;
             }
 
-            var filename = path;
             var xmlImportExport = new XMLImportExport("xsd.TuneXML.xsd");
-            Tune tune = xmlImportExport.ReadXmlFile(filename);
+            Tune tune = xmlImportExport.ReadXmlFile(path);
 
             if (tune == null)
             {
@@ -1565,19 +1562,19 @@ namespace _galreLin
                 return;
             }
 
-            _detectDriverInstallationDialogDialog = new DetectDriverInstallationDialog();
-            _detectDriverInstallationDialogDialog.BringToFront();
-            _detectDriverInstallationDialogDialog.TopMost = true;
-            _detectDriverInstallationDialogDialog.ShowDialog();
+            mDetectDriverInstallationDialog = new DetectDriverInstallationDialog();
+            mDetectDriverInstallationDialog.BringToFront();
+            mDetectDriverInstallationDialog.TopMost = true;
+            mDetectDriverInstallationDialog.ShowDialog();
             
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.Cancel)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.Cancel)
             {
                 OnFormClosing(null);
                 return;
             }
-            if (_detectDriverInstallationDialogDialog.DialogResult == DialogResult.OK)
+            if (mDetectDriverInstallationDialog.DialogResult == DialogResult.OK)
             {
-                Properties.Settings.Default.disableUsbDriverDetection = _detectDriverInstallationDialogDialog.DoNotShowAgain;
+                Properties.Settings.Default.disableUsbDriverDetection = mDetectDriverInstallationDialog.DoNotShowAgain;
                 Properties.Settings.Default.Save();
 
                 _deviceConnection.StartDiscovering(false, false);
@@ -1668,7 +1665,7 @@ namespace _galreLin
             this._importFromFileMenuItem.Name = "_importFromFileMenuItem";
             this._importFromFileMenuItem.Size = new System.Drawing.Size(292, 38);
             this._importFromFileMenuItem.Text = "Import from File";
-            this._importFromFileMenuItem.Click += new System.EventHandler(this.mImportFromFileMenuItem_Click);
+            this._importFromFileMenuItem.Click += new System.EventHandler(this.OnImportFromFileMenuItemClick);
             // 
             // _exportToFileMenuItem
             // 
@@ -1727,14 +1724,14 @@ namespace _galreLin
             this.mMetricMenuItem.Name = "mMetricMenuItem";
             this.mMetricMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mMetricMenuItem.Text = "Metric";
-            this.mMetricMenuItem.Click += new System.EventHandler(this.metricToolStripMenuItem_Click);
+            this.mMetricMenuItem.Click += new System.EventHandler(this.OnMetricMenuItemClick);
             // 
             // mImperialMenuItem
             // 
             this.mImperialMenuItem.Name = "mImperialMenuItem";
             this.mImperialMenuItem.Size = new System.Drawing.Size(200, 38);
             this.mImperialMenuItem.Text = "Imperial";
-            this.mImperialMenuItem.Click += new System.EventHandler(this.imperialToolStripMenuItem_Click);
+            this.mImperialMenuItem.Click += new System.EventHandler(this.OnImperialMenuItemClick);
             // 
             // fullscreenToolStripMenuItem
             // 

@@ -61,7 +61,7 @@ namespace _galreLin
             this.mSpecialValueTextBox.Size = new System.Drawing.Size(40, 17);
             this.mSpecialValueTextBox.TabIndex = 0;
             this.mSpecialValueTextBox.ValueUpdateEvent += new _lanbeTo.SmoothTextBox.ValueUpdate(this.OnSpecialValueUpdateEvent);
-            this.mSpecialValueTextBox.InValidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InValidValueEntered(this.OnInvalidValueEnteredEvent);
+            this.mSpecialValueTextBox.InvalidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InvalidValueEntered(this.OnInvalidValueEnteredEvent);
             this.mSpecialValueTextBox.Enter += new System.EventHandler(this.OnSpecialValueEnter);
             //
             // mXHeaderLabel

@@ -114,12 +114,12 @@ namespace _galreLin
         {
             if (pCurve.Type == CurveType.Advance)
             {
-                this.mSpecialValueTextBox.MininumValue = IgnitionTiming.MIN_LIMIT_RPM;
+                this.mSpecialValueTextBox.MinimumValue = IgnitionTiming.MIN_LIMIT_RPM;
                 this.mSpecialValueTextBox.MaximumValue = IgnitionTiming.MAX_LIMIT_RPM;
             }
             else
             {
-                this.mSpecialValueTextBox.MininumValue = IgnitionTiming.MIN_RPM_START_VACUUM;
+                this.mSpecialValueTextBox.MinimumValue = IgnitionTiming.MIN_RPM_START_VACUUM;
                 this.mSpecialValueTextBox.MaximumValue = IgnitionTiming.MAX_RPM_START_VACUUM;
             }
             foreach (PointEditor lPointEditor in this.mPointEditors)

@@ -51,7 +51,7 @@ namespace _galreLin
             this.mXTextBox.Size = new System.Drawing.Size(40, 17);
             this.mXTextBox.TabIndex = 0;
             this.mXTextBox.ValueUpdateEvent += new _lanbeTo.SmoothTextBox.ValueUpdate(this.OnXValueUpdateEvent);
-            this.mXTextBox.InValidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InValidValueEntered(this.OnInvalidValueEnteredEvent);
+            this.mXTextBox.InvalidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InvalidValueEntered(this.OnInvalidValueEnteredEvent);
             this.mXTextBox.Enter += new System.EventHandler(this.OnTextBoxEnter);
             //
             // mDegreesTextBox
@@ -66,7 +66,7 @@ namespace _galreLin
             this.mDegreesTextBox.Size = new System.Drawing.Size(40, 17);
             this.mDegreesTextBox.TabIndex = 1;
             this.mDegreesTextBox.ValueUpdateEvent += new _lanbeTo.SmoothTextBox.ValueUpdate(this.OnDegreesValueUpdateEvent);
-            this.mDegreesTextBox.InValidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InValidValueEntered(this.OnInvalidValueEnteredEvent);
+            this.mDegreesTextBox.InvalidValueEnteredEvent += new _lanbeTo.SmoothTextBox.InvalidValueEntered(this.OnInvalidValueEnteredEvent);
             this.mDegreesTextBox.Enter += new System.EventHandler(this.OnTextBoxEnter);
             //
             // PointEditor

@@ -18,7 +18,7 @@ namespace _galreLin
 
         public event PointUpdate PointUpdateEvent;
         public event FocusChanged FocusChangedEvent;
-        public event SmoothTextBox.InValidValueEntered InvalidValueEvent;
+        public event SmoothTextBox.InvalidValueEntered InvalidValueEvent;
         #endregion events
 
         #region private properties
@@ -75,17 +75,17 @@ namespace _galreLin
 
             if (this.CurvePoint.IsRPM)
             {
-                this.mXTextBox.MininumValue = lIndex == 0 ? Curve.MIN_RPM : pCurve.Points[lIndex - 1].RPM + lStep;
+                this.mXTextBox.MinimumValue = lIndex == 0 ? Curve.MIN_RPM : pCurve.Points[lIndex - 1].RPM + lStep;
                 this.mXTextBox.MaximumValue = lIndex == lLast ? Curve.MAX_RPM : pCurve.Points[lIndex + 1].RPM - lStep;
-                this.mDegreesTextBox.MininumValue = Curve.MIN_RPM_DEGREES;
+                this.mDegreesTextBox.MinimumValue = Curve.MIN_RPM_DEGREES;
                 this.mDegreesTextBox.MaximumValue = Curve.MAX_RPM_DEGREES;
             }
             else
             {
-                this.mXTextBox.MininumValue = lIndex == 0 ? Curve.MIN_VACUUM : pCurve.Points[lIndex - 1].Vacuum + lStep;
+                this.mXTextBox.MinimumValue = lIndex == 0 ? Curve.MIN_VACUUM : pCurve.Points[lIndex - 1].Vacuum + lStep;
                 this.mXTextBox.MaximumValue = lIndex == lLast ? Curve.MAX_VACUUM : pCurve.Points[lIndex + 1].Vacuum - lStep;
                 bool lAbove100 = this.CurvePoint.Vacuum > 100;
-                this.mDegreesTextBox.MininumValue = lFixed ? 0 : (lAbove100 ? Curve.MIN_VACUUM_DEGREES_ABOVE_100 : Curve.MIN_VACUUM_DEGREES_BELOW_100);
+                this.mDegreesTextBox.MinimumValue = lFixed ? 0 : (lAbove100 ? Curve.MIN_VACUUM_DEGREES_ABOVE_100 : Curve.MIN_VACUUM_DEGREES_BELOW_100);
                 this.mDegreesTextBox.MaximumValue = lFixed ? 0 : (lAbove100 ? Curve.MAX_VACUUM_DEGREES_ABOVE_100 : Curve.MAX_VACUUM_DEGREES_BELOW_100);
             }
             this.mXTextBox.Editable = lIndex != 0 && lIndex != lLast && !lFixed;
@@ -172,7 +172,7 @@ namespace _galreLin
 
         private void InvokeInvalidValueEvent(SmoothTextBox pTextBox, double pValue)
         {
-            SmoothTextBox.InValidValueEntered lHandler = this.InvalidValueEvent;
+            SmoothTextBox.InvalidValueEntered lHandler = this.InvalidValueEvent;
             if (lHandler != null)
             {
                 lHandler(pTextBox, pValue);

@@ -130,7 +130,7 @@ namespace _galreLin {
         /// Shown as an error message, quoting the range from the text box that rejected the value.
         /// </summary>
         private void OnInvalidValueUpdateEvent(SmoothTextBox pTextBox, double pValue) {
-            DisplayStatusMessage("Invalid value: '" + pValue.ToString() + "'.  Valid range is between '" + pTextBox.MininumValue + "' and '" + pTextBox.MaximumValue + "'", true);
+            DisplayStatusMessage("Invalid value: '" + pValue.ToString() + "'.  Valid range is between '" + pTextBox.MinimumValue + "' and '" + pTextBox.MaximumValue + "'", true);
         }
         #endregion private methods
 

@@ -66,7 +66,7 @@ namespace _lanbeTo
       // arrow and plus/minus keys.
       RoundBy = 1;
       MaxDigits = 2;
-      MininumValue = 0;
+      MinimumValue = 0;
       MaximumValue = 100;
       DisplayFormat = "#";
       Editable = true;
@@ -113,7 +113,7 @@ namespace _lanbeTo
     }
 
     public Int32 MaxDigits { get; set; }
-    public double MininumValue { get; set; }
+    public double MinimumValue { get; set; }
     public double MaximumValue { get; set; }
     public String DisplayFormat { get; set; }
 
@@ -152,7 +152,7 @@ namespace _lanbeTo
 
         // A lone minus sign is left as it is without committing, so the user can go on typing a
         // negative number.
-        if (MininumValue < 0 && mText.Length == 1)
+        if (MinimumValue < 0 && mText.Length == 1)
         {
           if (mText[0] == '-')
           {
@@ -167,7 +167,7 @@ namespace _lanbeTo
           lNewValue = float.NaN;
         }
 
-        Boolean lValueOk = lNewValue >= MininumValue && lNewValue <= MaximumValue;
+        Boolean lValueOk = lNewValue >= MinimumValue && lNewValue <= MaximumValue;
 
         if (lValueOk == false)
         {
@@ -350,7 +350,7 @@ namespace _lanbeTo
 
           var lNewValue = (float)(mValue - (RoundBy * 1));
 
-          if (lNewValue >= MininumValue)
+          if (lNewValue >= MinimumValue)
           {
             mValue = lNewValue;
             mText = mValue.ToString(DisplayFormat);
@@ -685,12 +685,12 @@ namespace _lanbeTo
     /// </summary>
     public event ValueUpdate ValueUpdateEvent;
 
-    public delegate void InValidValueEntered(SmoothTextBox pSmoothTextBox, Double pNewValue);
+    public delegate void InvalidValueEntered(SmoothTextBox pSmoothTextBox, Double pNewValue);
 
     /// <summary>
     /// Carries the raw out-of-range number before any rounding, or NaN for text that is no number.
     /// </summary>
-    public event InValidValueEntered InValidValueEnteredEvent;
+    public event InvalidValueEntered InvalidValueEnteredEvent;
 
     protected void OnValueUpdateEvent(Double pNewValue)
     {
@@ -702,9 +702,9 @@ namespace _lanbeTo
 
     protected void OnInvalidValueEntered(Double pNewValue)
     {
-      if (InValidValueEnteredEvent != null)
+      if (InvalidValueEnteredEvent != null)
       {
-        InValidValueEnteredEvent(this, pNewValue);
+        InvalidValueEnteredEvent(this, pNewValue);
       }
     }
 

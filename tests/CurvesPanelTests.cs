@@ -150,13 +150,13 @@ namespace Tune.Tests
 
             Type(Boxes(0, 2)[0], "\b\b\b\b1800");
             Assert.Equal(1800, lTiming.AdvanceCurve.Points[2].RPM);
-            Assert.Equal(1850, Boxes(0, 3)[0].MininumValue);
+            Assert.Equal(1850, Boxes(0, 3)[0].MinimumValue);
 
             // The ends of a curve and the vacuum point at 100 keep their place.
             Assert.False(Boxes(0, 0)[0].Editable);
             Assert.False(Boxes(0, 5)[0].Editable);
             Assert.False(Boxes(1, 2)[1].Editable);
-            Assert.Equal(-20, Boxes(1, 3)[1].MininumValue);
+            Assert.Equal(-20, Boxes(1, 3)[1].MinimumValue);
             Assert.Equal(0, Boxes(1, 3)[1].MaximumValue);
         }
 

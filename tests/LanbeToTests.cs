@@ -32,11 +32,11 @@ namespace Tune.Tests
         {
             using (SmoothTextBox lBox = new SmoothTextBox())
             {
-                lBox.MininumValue = 10;
+                lBox.MinimumValue = 10;
                 lBox.MaximumValue = 50;
                 List<double> lInvalid = new List<double>();
                 List<double> lUpdates = new List<double>();
-                lBox.InValidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
+                lBox.InvalidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
                 lBox.ValueUpdateEvent += (pBox, pValue) => lUpdates.Add(pValue);
 
                 Type(lBox, Keys.D7, Keys.D0, Keys.Return);
@@ -62,7 +62,7 @@ namespace Tune.Tests
             {
                 List<double> lInvalid = new List<double>();
                 List<double> lUpdates = new List<double>();
-                lBox.InValidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
+                lBox.InvalidValueEnteredEvent += (pBox, pValue) => lInvalid.Add(pValue);
                 lBox.ValueUpdateEvent += (pBox, pValue) => lUpdates.Add(pValue);
                 lBox.Value = 5;
 

@@ -16,14 +16,14 @@ namespace _lanbeTo
         /// </summary>
         public static void CheckNewerAvailable(Form pOwner, string pXmlUrl, string pCurrentVersion)
         {
-            bool lTimeout = false;
+            bool lFailed = false;
             string lDownloadUrl = "";
             Cursor.Current = Cursors.WaitCursor;
-            // lTimeout is set for any failure (network, XML or version text), so every such
+            // lFailed is set for any failure (network, XML or version text), so every such
             // failure gets the "connected to the internet?" message.
-            bool lNewer = CheckForUpdates.NewerAvailable(pXmlUrl, ref lDownloadUrl, ref lTimeout, pCurrentVersion);
+            bool lNewer = CheckForUpdates.NewerAvailable(pXmlUrl, ref lDownloadUrl, ref lFailed, pCurrentVersion);
 
-            if (!lTimeout)
+            if (!lFailed)
             {
                 if (lNewer)
                 {
@@ -60,7 +60,7 @@ namespace _lanbeTo
         /// version is greater than pCurrentVersion. Example: 1.2 against 1.10 gives true, since
         /// Version compares each part as a number.
         /// </summary>
-        public static bool NewerAvailable(string pXmlUrl, ref string pDownloadUrl, ref bool pTimeout, string pCurrentVersion)
+        public static bool NewerAvailable(string pXmlUrl, ref string pDownloadUrl, ref bool pFailed, string pCurrentVersion)
         {
             Version lLatestVersion = null;
             XmlTextReader lXmlReader = null;
@@ -114,7 +114,7 @@ namespace _lanbeTo
             }
             catch (System.Exception)
             {
-                pTimeout = true;
+                pFailed = true;
             }
             finally
             {
@@ -125,7 +125,7 @@ namespace _lanbeTo
                     lWebResponse.Close();
             }
 
-            if (pTimeout)
+            if (pFailed)
             {
                 return false;
             }

@@ -525,7 +525,7 @@ namespace _landeVel
 
         #region Utility
 
-        private static bool DeviceAvailable2(string pSerialNumber, List<FTDevice> pDevices)
+        private static bool DeviceAvailable(string pSerialNumber, List<FTDevice> pDevices)
         {
             foreach (FTDevice nodePtr in pDevices)
             {

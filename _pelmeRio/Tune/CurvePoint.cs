@@ -21,20 +21,20 @@ namespace _pelmeRio.Tune
             bool valid = true;
             if (IsRPM)
             {
-                if (RPM > 8000) { RPM = 8000; valid = false; }
+                if (RPM > Curve.MAX_RPM) { RPM = Curve.MAX_RPM; valid = false; }
                 if (RPM < 0) { RPM = 0; valid = false; }
-                if (Degrees > 50) { Degrees = 50; valid = false; }
+                if (Degrees > Curve.MAX_RPM_DEGREES) { Degrees = Curve.MAX_RPM_DEGREES; valid = false; }
                 if (Degrees < 0) { Degrees = 0; valid = false; }
             }
             else
             {
-                if (Vacuum > 200) { Vacuum = 200; }
+                if (Vacuum > Curve.MAX_VACUUM) { Vacuum = Curve.MAX_VACUUM; }
                 if (Vacuum < 0) { Vacuum = 0; }
-                if (Vacuum < 100 && Degrees > 20) { Degrees = 20; }
+                if (Vacuum < 100 && Degrees > Curve.MAX_VACUUM_DEGREES_BELOW_100) { Degrees = Curve.MAX_VACUUM_DEGREES_BELOW_100; }
                 // Exactly 100 vacuum matches both sides, so its degrees are clamped to 0.
                 if (Vacuum <= 100 && Degrees < 0) { Degrees = 0; }
                 if (Vacuum >= 100 && Degrees > 0) { Degrees = 0; }
-                if (Vacuum > 100 && Degrees < -20) { Degrees = -20; }
+                if (Vacuum > 100 && Degrees < Curve.MIN_VACUUM_DEGREES_ABOVE_100) { Degrees = Curve.MIN_VACUUM_DEGREES_ABOVE_100; }
             }
 
             return valid;

@@ -267,9 +267,9 @@ namespace _pelmeRio.Tune
 
                                 // A curve ends at 8000 rpm, at vacuum 200, or after 10 points,
                                 // whichever comes first.
-                                if ((mReadCurve.Type == CurveType.ADVANCE && mReadPoint.RPM >= 8000) ||
-                                    (mReadCurve.Type == CurveType.VACUUM && mReadPoint.Vacuum >= 200) ||
-                                    (mReadCurve.Points.Count == 10))
+                                if ((mReadCurve.Type == CurveType.ADVANCE && mReadPoint.RPM >= Curve.MAX_RPM) ||
+                                    (mReadCurve.Type == CurveType.VACUUM && mReadPoint.Vacuum >= Curve.MAX_VACUUM) ||
+                                    (mReadCurve.Points.Count == Curve.MAX_NR_POINTS))
                                 {
                                     lFinishCurve = true;
                                 }

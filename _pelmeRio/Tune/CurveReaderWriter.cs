@@ -155,7 +155,7 @@ namespace _pelmeRio.Tune
             if (this.mReceivedData.Contains(this.mCurrentCommand))
             {
                 this.mReceivedCommandEcho = true;
-                // Removing the echoed command leaves only the answer, e.g. "torvolio@" echoed with
+                // Removing the echoed command leaves only the answer, e.g. "123@" echoed with
                 // "1A " gives "1A ".
                 mCurrentData = this.mReceivedData.Replace(this.mCurrentCommand, "");
             }

@@ -26,7 +26,7 @@ namespace _pelmeRio
         /// </summary>
         public Animator(EngineParameter pObject, string pProperty, float pFromValue, float pToValue,
             int pDurationMillis,
-            float pAcceleration, float Deceleration)
+            float pAcceleration, float pDeceleration)
         {
             mModelValue = pObject;
             mDurationMillis = pDurationMillis;
@@ -61,7 +61,7 @@ namespace _pelmeRio
             OnEndEvent();
         }
 
-        private void Elapsed(object sender)
+        private void Elapsed(object pState)
         {
             var totalEffectMilliSecondsElapsed = (int) DateTime.Now.Subtract(mStartTime).TotalMilliseconds;
             // Fraction of the duration gone, clamped to 0..1; e.g. 400 ms of 800 gives 0.5.
@@ -71,8 +71,8 @@ namespace _pelmeRio
 
             // Holds the distance between the two values; the direction is applied on the next
             // line, so from 30 to 10 at 0.5 gives 20.
-            var fromValue = (ToValue > FromValue) ? ToValue - FromValue : FromValue - ToValue;
-            var currentValue = (ToValue > FromValue) ? FromValue + (position*fromValue) : FromValue - (position*fromValue);
+            var lDistance = (ToValue > FromValue) ? ToValue - FromValue : FromValue - ToValue;
+            var currentValue = (ToValue > FromValue) ? FromValue + (position*lDistance) : FromValue - (position*lDistance);
 
             mModelValue.SetInputValue(currentValue);
 

@@ -167,13 +167,13 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         int lNrValue = 0;
                         try
                         {
                             // A malformed hex answer leaves the value 0 rather than failing the
                             // read.
-                            lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            lNrValue = Convert.ToInt32(lAnswer, 16);
                         }
                         catch (FormatException)
                         {
@@ -195,11 +195,11 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         int lNrValue = 0;
                         try
                         {
-                            lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            lNrValue = Convert.ToInt32(lAnswer, 16);
                         }
                         catch (FormatException)
                         {
@@ -226,10 +226,10 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         try
                         {
-                            int lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            int lNrValue = Convert.ToInt32(lAnswer, 16);
 
                             // Fields alternate: even indices carry the x value (RPM or vacuum) and
                             // odd ones the degrees, so a point is inserted only after its odd

@@ -33,19 +33,19 @@ namespace _pelmeRio.Tune
             // 0..8000.
             this.Parameters = new Dictionary<int, EngineParameter>();
             //rpm
-            this.Parameters.Add(CurrentEngineParameters.RPM, AddFloatParameter(CurrentEngineParameters.RPM, "RPM", 0f, 8000f, 0f, 0, 160, 50));
+            this.Parameters.Add(CurrentEngineParameters.RPM, CreateFloatParameter(CurrentEngineParameters.RPM, "RPM", 0f, 8000f, 0f, 0, 160, 50));
 
             //degrees
-            this.Parameters.Add(CurrentEngineParameters.ADVANCE, AddFloatParameter(CurrentEngineParameters.ADVANCE, "Advance", 0f, 100f, 0f, 0, 250, 0.1f));
+            this.Parameters.Add(CurrentEngineParameters.ADVANCE, CreateFloatParameter(CurrentEngineParameters.ADVANCE, "Advance", 0f, 100f, 0f, 0, 250, 0.1f));
 
             // Vacuum input 0..200 in steps of 0.01 maps onto -1..1.
-            this.Parameters.Add(CurrentEngineParameters.VACUUM, AddFloatParameter(CurrentEngineParameters.VACUUM, "Vacuum", -1f, 1f, 0f, 0, 200, 0.01f));
+            this.Parameters.Add(CurrentEngineParameters.VACUUM, CreateFloatParameter(CurrentEngineParameters.VACUUM, "Vacuum", -1f, 1f, 0f, 0, 200, 0.01f));
             
             //Celsius
-            this.Parameters.Add(CurrentEngineParameters.TEMP, AddFloatParameter(CurrentEngineParameters.TEMP, "Temp", -20f, 100f, 0f, 0, 130, 0.1f));
+            this.Parameters.Add(CurrentEngineParameters.TEMP, CreateFloatParameter(CurrentEngineParameters.TEMP, "Temp", -20f, 100f, 0f, 0, 130, 0.1f));
 
             //A
-            this.Parameters.Add(CurrentEngineParameters.COIL_CURRENT, AddFloatParameter(CurrentEngineParameters.BATTERY_VOLTAGE, "CoilCurrent", 0f, 1f, 0f, 0, 51, 0.01f));
+            this.Parameters.Add(CurrentEngineParameters.COIL_CURRENT, CreateFloatParameter(CurrentEngineParameters.BATTERY_VOLTAGE, "CoilCurrent", 0f, 1f, 0f, 0, 51, 0.01f));
         }
 
         protected override bool IsValidDevice(string pDescription)
@@ -54,7 +54,7 @@ namespace _pelmeRio.Tune
             return (pDescription == "GALRELIN" || pDescription == "torvolio TUNE" || pDescription == "torvolio\\TUNE");
         }
 
-        private FloatEngineParameter AddFloatParameter(int pKey, string pName, float pMinValue, float pMaxValue, float pDefaultValue, float pMinInputValue, float pMaxInputValue, float pMinDifference)
+        private FloatEngineParameter CreateFloatParameter(int pKey, string pName, float pMinValue, float pMaxValue, float pDefaultValue, float pMinInputValue, float pMaxInputValue, float pMinDifference)
         {
             FloatEngineParameter lFloatEngineParameter = new FloatEngineParameter(pKey, pName, pMinValue, pMaxValue, pDefaultValue, pMinInputValue, pMaxInputValue, pMinDifference);
             lFloatEngineParameter.ValueUpdateEvent += OnValueUpdateEvent;

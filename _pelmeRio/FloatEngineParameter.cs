@@ -50,8 +50,7 @@ namespace _pelmeRio
         public override void DataUpdate(string pData)
         {
             // Two hex digits give 0..255, e.g. "FF" is 255.
-            float value = Convert.ToInt32(pData, 16);
-            ProcessDataUpdate(value);
+            ProcessDataUpdate(Convert.ToInt32(pData, 16));
         }
 
         public override void ProcessDataUpdate(float pInputValue)
@@ -119,8 +118,7 @@ namespace _pelmeRio
         {
             double mult = Math.Pow(10.0, pDigits);
             // Cuts towards zero, e.g. 3.149 gives 3.14 and -3.149 gives -3.14.
-            var result = Math.Truncate((mult*pValue))/mult;
-            return (float) result;
+            return (float) (Math.Truncate(mult*pValue)/mult);
         }
     }
 }

@@ -107,8 +107,7 @@ namespace _pelmeRio
         //-------------------------------------------------------------------------
         public void LogNoStampLine(string pText)
         {
-            string txt = pText + Environment.NewLine;
-            LogNoStamp(txt);
+            LogNoStamp(pText + Environment.NewLine);
         }
         //-------------------------------------------------------------------------
         public void LogLine(string pText)
@@ -121,8 +120,7 @@ namespace _pelmeRio
         {
             // The stamp is 24-hour with milliseconds after a colon, e.g. "14:05:09:123;" followed
             // by the text and a line break.
-            string txt = DateTime.Now.ToString("HH:mm:ss:fff") + ";" + pText + Environment.NewLine;
-            LogNoStamp(txt);
+            LogNoStamp(DateTime.Now.ToString("HH:mm:ss:fff") + ";" + pText + Environment.NewLine);
         }
         //-------------------------------------------------------------------------
         static bool HasWritePermissionOnDir(string path)

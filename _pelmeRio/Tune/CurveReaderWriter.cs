@@ -155,7 +155,7 @@ namespace _pelmeRio.Tune
             if (this.mReceivedData.Contains(this.mCurrentCommand))
             {
                 this.mReceivedCommandEcho = true;
-                // Removing the echoed command leaves only the answer, e.g. "torvolio@" echoed with
+                // Removing the echoed command leaves only the answer, e.g. "123@" echoed with
                 // "1A " gives "1A ".
                 mCurrentData = this.mReceivedData.Replace(this.mCurrentCommand, "");
             }
@@ -167,13 +167,13 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         int lNrValue = 0;
                         try
                         {
                             // A malformed hex answer leaves the value 0 rather than failing the
                             // read.
-                            lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            lNrValue = Convert.ToInt32(lAnswer, 16);
                         }
                         catch (FormatException)
                         {
@@ -195,11 +195,11 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         int lNrValue = 0;
                         try
                         {
-                            lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            lNrValue = Convert.ToInt32(lAnswer, 16);
                         }
                         catch (FormatException)
                         {
@@ -226,10 +226,10 @@ namespace _pelmeRio.Tune
                     if (mCurrentData.Contains(" "))
                     {
                         mReceivedCommandEcho = false;
-                        String lCurveCommand = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
+                        String lAnswer = this.mCurrentData.Substring(0, this.mCurrentData.IndexOf(' '));
                         try
                         {
-                            int lNrValue = Convert.ToInt32(lCurveCommand, 16);
+                            int lNrValue = Convert.ToInt32(lAnswer, 16);
 
                             // Fields alternate: even indices carry the x value (RPM or vacuum) and
                             // odd ones the degrees, so a point is inserted only after its odd
@@ -267,9 +267,9 @@ namespace _pelmeRio.Tune
 
                                 // A curve ends at 8000 rpm, at vacuum 200, or after 10 points,
                                 // whichever comes first.
-                                if ((mReadCurve.Type == CurveType.ADVANCE && mReadPoint.RPM >= 8000) ||
-                                    (mReadCurve.Type == CurveType.VACUUM && mReadPoint.Vacuum >= 200) ||
-                                    (mReadCurve.Points.Count == 10))
+                                if ((mReadCurve.Type == CurveType.ADVANCE && mReadPoint.RPM >= Curve.MAX_RPM) ||
+                                    (mReadCurve.Type == CurveType.VACUUM && mReadPoint.Vacuum >= Curve.MAX_VACUUM) ||
+                                    (mReadCurve.Points.Count == Curve.MAX_NR_POINTS))
                                 {
                                     lFinishCurve = true;
                                 }

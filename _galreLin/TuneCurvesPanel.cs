@@ -568,7 +568,7 @@ namespace _galreLin {
         public void PrintToPdf() {
             Image image1 = this.mAdvanceCurve.SaveToImage();
             Image image2 = this.mVacuumCurve.SaveToImage();
-            ExportIgnitionTimingPDF lExport = new ExportIgnitionTimingPDF(this.IgnitionTiming, this.Description, image1, image2, _galreLin.Properties.Resources.lpglogo);
+            new ExportIgnitionTimingPDF(this.IgnitionTiming, this.Description, image1, image2, _galreLin.Properties.Resources.lpglogo);
             image1.Dispose();
             image2.Dispose();
         }
@@ -734,13 +734,13 @@ namespace _galreLin {
                 Size lButtonSize = new Size((int)(50 * this.mSizePercentage), (int)(50 * this.mSizePercentage));
 
                 this._ignitionTiming1Button.Resize(lButtonSize);
-                this._ignitionTiming1Button.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(40 * this.mSizePercentage)); ;
+                this._ignitionTiming1Button.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(40 * this.mSizePercentage));
 
                 this._ignitionTiming2Button.Resize(lButtonSize);
-                this._ignitionTiming2Button.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(95 * this.mSizePercentage)); ;
+                this._ignitionTiming2Button.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(95 * this.mSizePercentage));
 
                 this._storeCurve.Resize(lButtonSize);
-                this._storeCurve.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(170 * this.mSizePercentage)); ;
+                this._storeCurve.Location = new Point(this.Width - lButtonSize.Width - 10, (int)(170 * this.mSizePercentage));
 
             }
         }

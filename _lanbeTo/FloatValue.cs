@@ -353,7 +353,7 @@ namespace _lanbeTo
                     // Index 000 is argument 0, and the "000" format rounds and pads to three
                     // digits, e.g. 12.34 * 5 = 61.7 gives "062". Only the first three characters
                     // are drawn, so the value must lie in 0..999.
-                    string result = string.Format("{000:000}", lValue);
+                    string result = string.Format("{0:000}", lValue);
                     int lDigit = int.Parse(result.Substring(0, 1));
                     Image lDigitImage = mDigitImages[lDigit];
                     g.DrawImageUnscaled(lDigitImage, lDigitLocation.X, lDigitLocation.Y);

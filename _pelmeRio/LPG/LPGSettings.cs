@@ -166,7 +166,7 @@ namespace _pelmeRio.LPG
             if (pMinValue >= 0 && pMinValue <= 100)
             {
                 // The value is padded to at least two digits, e.g. 5 sends "<MIN=05>\r".
-                UpdateSetting("<MIN=" + String.Format("{00:00}", pMinValue) + ">\r");
+                UpdateSetting("<MIN=" + String.Format("{0:00}", pMinValue) + ">\r");
             }
         }
 
@@ -174,7 +174,7 @@ namespace _pelmeRio.LPG
         {
             if (pDefault >= 0 && pDefault <= 100)
             {
-                UpdateSetting("<DEF=" + String.Format("{00:00}", pDefault) + ">\r");
+                UpdateSetting("<DEF=" + String.Format("{0:00}", pDefault) + ">\r");
             }
         }
 
@@ -182,7 +182,7 @@ namespace _pelmeRio.LPG
         {
             if (pMaxValue >= 0 && pMaxValue <= 100)
             {
-                UpdateSetting("<MAX=" + String.Format("{00:00}", pMaxValue) + ">\r");
+                UpdateSetting("<MAX=" + String.Format("{0:00}", pMaxValue) + ">\r");
             }
         }
 

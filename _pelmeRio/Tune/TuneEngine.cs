@@ -29,7 +29,7 @@ namespace _pelmeRio.Tune
             : base(new TuneSettings())
         {
             // Each parameter takes key, name, value range, default, input range and minimum
-            // difference; the last value is the scale step, e.g. RPM input 0..160 at 50 covers
+            // difference; the input range maps onto the value range, e.g. RPM input 0..160 covers
             // 0..8000.
             this.Parameters = new Dictionary<int, EngineParameter>();
             //rpm

@@ -27,7 +27,7 @@ namespace _cynoza
 		public delegate void ErrorSendingTextFile(string pError);
 		public event ErrorSendingTextFile ErrorSendingTextFileEvent;
 
-		private Device mDevice;
+		private Device _device;
 		private static FileInfo mFile;
 		private bool mSending;
 		private string mText;
@@ -54,7 +54,7 @@ namespace _cynoza
 		public void Send(FileInfo pFile, string pName, Device pDevice, int pChunkSize, bool pSkipComments, 
 			bool pFilterEofChar)
 		{
-			mDevice = pDevice;
+			_device = pDevice;
 			
 			mFile = pFile;
 			mTextIndex = 0;
@@ -63,7 +63,7 @@ namespace _cynoza
 			
 			// Purge clears anything already buffered, so a stale character is not taken as the
 			// first echo.
-			mDevice.Connection.Purge();
+			_device.Connection.Purge();
 			
 			mSending = false;
 			
@@ -72,9 +72,9 @@ namespace _cynoza
 			if (mLines.Count > 0) {
 				// Attached only when there is something to send, since only a finished, timed
 				// out or disconnected send detaches them.
-				mDevice.Connection.DeviceDisconnectedEvent += 
+				_device.Connection.DeviceDisconnectedEvent += 
 					new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
-				mDevice.Connection.CharacterReceivedEvent += 
+				_device.Connection.CharacterReceivedEvent += 
 					new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				// Checked every 200 ms. mLastEchoReceived is reset just before, so the 5 second
@@ -110,7 +110,7 @@ namespace _cynoza
 					mSendByCharacter = true;
 					mSendByChunk = false;
 					
-					mDevice.Connection.Write(mText.Substring(mTextIndex, 1));
+					_device.Connection.Write(mText.Substring(mTextIndex, 1));
 				} else {						
 					// CreateChunks reads pText[0], so the text must not be empty. It cannot be
 					// here, because there is at least one line and every line adds a CR.
@@ -138,7 +138,7 @@ namespace _cynoza
 					
 					mCurrentChunk = mChunks[0];
 					
-					mDevice.Connection.Write(mCurrentChunk);
+					_device.Connection.Write(mCurrentChunk);
 				}
 			}
 		}
@@ -230,8 +230,8 @@ namespace _cynoza
 		public void OnDeviceDisconnectedEvent(Device pDevice)
 		{
 			if (mSending) {
-				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
-				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
+				_device.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+				_device.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				mTimeoutTimer.Dispose();
 			}
@@ -256,7 +256,7 @@ namespace _cynoza
 								Finished();
 								return;
 							} else {
-								mDevice.Connection.Write(mText.Substring(mTextIndex, 1));
+								_device.Connection.Write(mText.Substring(mTextIndex, 1));
 							}
 						}
 					}
@@ -282,7 +282,7 @@ namespace _cynoza
 			if (mChunkIndex < mChunks.Count)
 			{
 				mCurrentChunk = mChunks[mChunkIndex];
-				mDevice.Connection.Write(mCurrentChunk);
+				_device.Connection.Write(mCurrentChunk);
 				
 				// The pause comes after chunks that start with a space or CR, that is after a
 				// separator or after words that begin with doubled spaces.
@@ -306,8 +306,8 @@ namespace _cynoza
 			mSending = false;
 			mTimeoutTimer.Dispose();
 			
-			mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
-			mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
+			_device.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+			_device.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 			
 			InvokeFinishedEvent(mFile);
 		}
@@ -338,8 +338,8 @@ namespace _cynoza
 				
 				InvokeTimeoutEvent(mFile);
 				
-				mDevice.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
-				mDevice.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
+				_device.Connection.DeviceDisconnectedEvent -= new _123Connection.DeviceConnection.DeviceDisconnected(this.OnDeviceDisconnectedEvent);
+				_device.Connection.CharacterReceivedEvent -= new _123Connection.DeviceConnection.CharacterReceived(this.OnCharacterReceivedEvent);
 				
 				mTimeoutTimer.Dispose();
 			}

@@ -39,13 +39,13 @@ namespace _lanbeTo
     {
       // Tabs are equal slices: a 300 pixel strip with 3 tabs gives 100 pixel slices, so X = 250
       // selects tab 2.
-      int lTabID = (int)( pE.X/mTabWidth );
+      int tabID = (int)( pE.X/mTabWidth );
 
       // The event fires only on a change; clicking the current tab, or right of the strip's image
       // where the control is wider than it, does nothing.
-      if( lTabID != SelectedTabIndex && lTabID < mTabImages.Count )
+      if( tabID != SelectedTabIndex && tabID < mTabImages.Count )
       {
-        SelectedTabIndex = lTabID;
+        SelectedTabIndex = tabID;
         Invalidate();
         InvokeTabSelectedEvent( SelectedTabIndex );
       }
